@@ -1,0 +1,198 @@
+// Stand-in of Unity's runtime services: Time (simulated by the host), Input (set by the host's
+// commands), Application (paths from the host or environment), Screen, Debug (standard output),
+// PlayerPrefs (a file under persistentDataPath) and Resources (host prefabs and a resources folder).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using StandIn;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime => deltaTime;
+        public static float smoothDeltaTime => deltaTime;
+        public static float unscaledTime => time;
+        public static float fixedTime => time;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+        /// <summary>Simulated too, so that unpaced tests see the same clock as the code.</summary>
+        public static float realtimeSinceStartup => time;
+        public static int frameCount { get; private set; }
+        static float levelLoadTime;
+
+        internal static void Reset() { time = deltaTime = levelLoadTime = 0; frameCount = 0; }
+        internal static void Advance(float step) { deltaTime = step; time += step; frameCount++; }
+        internal static void LevelLoaded() { levelLoadTime = time; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319,
+        Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static Vector3 acceleration { get; set; }
+        public static Vector3 mousePosition { get; set; }
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
+        public static bool anyKeyDown => down.Count > 0;
+
+        /// <summary>Host: the key is down for the next frame, then up.</summary>
+        public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
+        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+
+        internal static void EndFrame()
+        {
+            up.Clear();
+            foreach (KeyCode k in down) { held.Remove(k); up.Add(k); }
+            down.Clear();
+        }
+        internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); axes.Clear(); acceleration = Vector3.zero; mousePosition = Vector3.zero; }
+    }
+
+    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
+    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
+
+    public static class Application
+    {
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => true;
+        public static string productName { get; set; } = Env("STANDIN_PRODUCT_NAME") ?? "App";
+        public static string version { get; set; } = "1.0";
+        public static int targetFrameRate { get; set; } = 60;
+        public static bool runInBackground { get; set; }
+        public static string dataPath { get; set; }
+        public static string persistentDataPath { get; set; }
+        public static string streamingAssetsPath { get; set; }
+        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "standin-cache");
+
+        static string Env(string name) { string v = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(v) ? null : v; }
+
+        /// <summary>Paths come from the environment (STANDIN_DATA_PATH, STANDIN_PERSISTENT_DATA_PATH,
+        /// STANDIN_STREAMING_ASSETS_PATH) or a folder under the system's temp folder.</summary>
+        internal static void ResetState()
+        {
+            string baseDir = Path.Combine(Path.GetTempPath(), "standin", productName);
+            dataPath = Env("STANDIN_DATA_PATH") ?? Path.Combine(baseDir, "data");
+            persistentDataPath = Env("STANDIN_PERSISTENT_DATA_PATH") ?? Path.Combine(baseDir, "persistent");
+            streamingAssetsPath = Env("STANDIN_STREAMING_ASSETS_PATH") ?? Path.Combine(baseDir, "streaming");
+            backgroundLoadingPriority = ThreadPriority.Normal;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+
+        static Application() { ResetState(); }
+
+        public static void Quit() { Host.Quit(); }
+        public static bool HasUserAuthorization(UserAuthorization mode) => true;
+        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { var op = new AsyncOperation(); op.Finish(); return op; }
+        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL(" + url + ")"); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static int sleepTimeout { get; set; }
+        public static bool fullScreen { get; set; } = true;
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class QualitySettings
+    {
+        static int level = 2;
+        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index) { level = index; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+        public static void Log(object message) { Host.Log(Str(message)); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Host.Log("Warning: " + Str(message)); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogError(object message) { Host.Log("Error: " + Str(message)); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { Host.Log("Exception: " + exception); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        static string Str(object o) => o == null ? "Null" : o.ToString();
+    }
+
+    /// <summary>Kept in a plain "key=type:value" file under persistentDataPath, written on each change.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+
+        internal static void Reload()
+        {
+            values.Clear();
+            if (!File.Exists(FilePath)) return;
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                int eq = line.IndexOf('=');
+                if (eq > 0) values[Uri.UnescapeDataString(line.Substring(0, eq))] = Uri.UnescapeDataString(line.Substring(eq + 1));
+            }
+        }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, values.Select(kv => Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value)));
+        }
+
+        static void Set(string key, string value) { values[key] = value; Save(); }
+        public static void SetInt(string key, int value) { Set(key, value.ToString()); }
+        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out string v) ? v : defaultValue;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
+        public static void DeleteAll() { values.Clear(); Save(); }
+    }
+
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type type) => Host.LoadResource(path, type);
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
+        public static void UnloadAsset(Object asset) { }
+    }
+}

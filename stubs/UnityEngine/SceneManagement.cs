@@ -1,0 +1,50 @@
+// Stand-in of UnityEngine.SceneManagement: scenes are builders registered by the host (by name and
+// build index); an asynchronous load reports progress up to 0.9 and waits there for
+// allowSceneActivation, as Unity does.
+using System;
+using StandIn;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal Scene(string name) { this.name = name; }
+        public string name { get; }
+        public int buildIndex => Host.SceneIndex(name);
+        public bool isLoaded => Host.IsSceneLoaded(name);
+        public bool IsValid() => name != null && Host.IsSceneLoaded(name);
+        public GameObject[] GetRootGameObjects() => Host.SceneRoots(name);
+    }
+
+    public static class SceneManager
+    {
+        internal static string activeSceneName;
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        internal static void RaiseLoaded(string name, LoadSceneMode mode) { sceneLoaded?.Invoke(new Scene(name), mode); }
+        internal static void RaiseUnloaded(string name) { sceneUnloaded?.Invoke(new Scene(name)); }
+
+        public static int sceneCount => Host.LoadedSceneCount;
+        public static Scene GetActiveScene() => new Scene(activeSceneName);
+        public static bool SetActiveScene(Scene scene) { if (!Host.IsSceneLoaded(scene.name)) return false; activeSceneName = scene.name; return true; }
+        public static Scene GetSceneByName(string name) => new Scene(Host.IsSceneLoaded(name) ? name : null);
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Host.BeginSceneLoad(sceneName, mode, true); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(Host.SceneName(sceneBuildIndex)); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Host.BeginSceneLoad(sceneName, mode, false);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(Host.SceneName(sceneBuildIndex));
+        public static bool UnloadScene(string sceneName) => Host.UnloadScene(sceneName);
+        public static bool UnloadScene(Scene scene) => Host.UnloadScene(scene.name);
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            var op = new AsyncOperation();
+            if (!Host.UnloadScene(sceneName)) return null;
+            op.Finish();
+            return op;
+        }
+    }
+}
