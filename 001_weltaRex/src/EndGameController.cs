@@ -14,7 +14,7 @@ namespace weltaRex {
         public GameObject               sceneObject;
 
         public void OnFetchCompleted( ADFetcherResponse response ) {
-            if( response.GetError() != ADFetcherResponseError.ADFetcherResponseErrorNone ) {
+            if( response.GetError() != ADFetcherErrorType.ADFETCHER_ERROR_TYPE_OK ) {
                 ADLogger.Instance.E( "[EndGameController] OnFetchCompleted() error:" + response.GetError() );
                 return;
             }

@@ -141,7 +141,7 @@ namespace StandIn
             return null;
         }
 
-        static readonly string[] dumpMembers = { "text", "alpha", "sprite", "texture", "fillAmount", "value", "isOn", "parametersText", "playing" };
+        static readonly string[] dumpMembers = { "text", "alpha", "sprite", "mainTexture", "fillAmount", "value", "isOn", "parametersText", "playing" };
 
         /// <summary>The active hierarchy below a path (all roots when empty): names, then each
         /// component with its text, alpha, image or texture (name and size), value and enabled flag.</summary>
@@ -162,6 +162,7 @@ namespace StandIn
         {
             if (!go.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(go.name);
+            if (go.transform.localScale != Vector3.one) sb.Append(" scale=").Append(go.transform.localScale);
             foreach (Component c in go.components.Skip(1))
             {
                 if (c.destroyed) continue;
@@ -170,9 +171,10 @@ namespace StandIn
                 foreach (string m in dumpMembers)
                 {
                     object v = Member(t, m, c);
-                    if (v == NoMember || m == "parametersText" && (string)v == "" || m == "playing" && v == null) continue;
+                    if (v == NoMember || v == null && m != "text" || m == "parametersText" && (string)v == "" || m == "fillAmount" && (float)v == 1f) continue;
                     info.Add(m + "=" + Show(v));
                 }
+                if (c is Renderer r && r.material.mainTexture != null) info.Add("mainTexture=" + Show(r.material.mainTexture));
                 object enabled = Member(t, "enabled", c);
                 if (enabled is bool e && !e) info.Add("off");
                 sb.Append(" [").Append(t.Name).Append(info.Count > 0 ? " " + string.Join(" ", info) : "").Append(']');

@@ -73,7 +73,8 @@ namespace UnityEngine.UI
     {
         public Texture texture;
         public Rect uvRect = new Rect(0, 0, 1, 1);
-        public Texture mainTexture => texture;
+        /// <summary>The texture, or while it is null the material's (a video player draws there).</summary>
+        public Texture mainTexture => texture != null ? texture : material != null ? material.mainTexture : null;
     }
 
     public class Font : Object { }
