@@ -67,12 +67,19 @@ namespace StandIn
 
         static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+        /// <summary>Raised by Look; plug-in stand-ins that follow the head (VR, gyro) subscribe.</summary>
+        public static event Action HeadChanged;
+
         /// <summary>Turns the head: the main camera (and the VR stand-ins, through Head) follow.</summary>
         public static void Look(float pitch, float yaw)
         {
             Head = Quaternion.Euler(pitch, yaw, 0);
             Camera main = Camera.main;
             if (main != null) main.transform.localRotation = Head;
+            // The Plugins stand-ins subscribe from their module initializer: run it even when no
+            // plug-in type has been touched yet (a component that reaches a plug-in natively).
+            try { System.Runtime.CompilerServices.RuntimeHelpers.RunModuleConstructor(Assembly.Load("Plugins").ManifestModule.ModuleHandle); } catch (Exception) { }
+            HeadChanged?.Invoke();
         }
 
         /// <summary>Sends a pointer event as the EventSystem would: enter and exit along the hovered

@@ -78,10 +78,9 @@ namespace StandIn
         {
             if (loads.Count == 0) return;
             LoadOp l = loads[0];
-            float speed = Application.backgroundLoadingPriority == UnityEngine.ThreadPriority.Low ? 0.5f : 1f;
             if (l.sync) l.op.progressValue = 0.9f;
             else if (l.op.progressValue < 0.9f)
-                l.op.progressValue = Math.Min(0.9f, l.op.progressValue + 0.9f * FrameStep * speed / Math.Max(SceneLoadSeconds, FrameStep));
+                l.op.progressValue = Math.Min(0.9f, l.op.progressValue + 0.9f * FrameStep / Math.Max(SceneLoadSeconds, FrameStep));
             if (l.op.progressValue >= 0.9f && l.op.allowSceneActivation)
             {
                 loads.RemoveAt(0);

@@ -1,0 +1,51 @@
+// Test helpers: one stub server for the run, reached through the stand-in's proxy; each test
+// starts from a fresh host with every scene registered, running frames unpaced.
+using System.IO;
+using System.Linq;
+using System.Net;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace weltaRex.Tests
+{
+    public static class TestHost
+    {
+        static StubServer.Server server;
+
+        public static StubServer.Server Server
+        {
+            get
+            {
+                if (server == null)
+                {
+                    server = StubServer.Server.Start();
+                    Host.Proxy = new WebProxy("http://127.0.0.1:" + server.Port);
+                }
+                return server;
+            }
+        }
+
+        /// <summary>A fresh host with the scene loaded and its first frame run; returns the server's
+        /// hit count before it.</summary>
+        public static int Start(string scene)
+        {
+            int hits = Server.Hits.Count;
+            Examples.Program.Setup();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "weltaRex.Tests", "persistent");
+            Host.LoadScene(scene);
+            Host.Frame();
+            return hits;
+        }
+
+        /// <summary>The hits to the server since a count taken before.</summary>
+        public static string[] HitsSince(int count) => Server.Hits.Skip(count).ToArray();
+
+        public static GameObject At(string path) => Host.At(path);
+        public static string TextAt(string path) => Host.At(path).GetComponent<Text>().text;
+        public static bool ActiveScene(string name) => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name;
+    }
+}
