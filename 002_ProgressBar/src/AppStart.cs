@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HomeEnum;
+using static HomeEnum;
 
 public class AppStart : MonoBehaviour {
 

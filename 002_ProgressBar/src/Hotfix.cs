@@ -270,7 +270,7 @@ public class Hotfix : MonoBehaviour
 
             FastZip fastZip = new FastZip(events);
             MemoryStream ms = new MemoryStream(zipReq.Result.bytes);
-            fastZip.ExtractZip(ms, UnZipPath, FastZip.Overwrite.Always, null, string.Empty, null, false);
+            fastZip.ExtractZip(ms, UnZipPath, FastZip.Overwrite.Always, null, string.Empty, null, false, true);
             ms.Close();
         }
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using GameProto;
 using LitJson;
-using DigHotFix;
 using U3D.Threading.Tasks;
 using UnityEngine.EventSystems;
 

@@ -55,7 +55,7 @@ public class TogglePanle : MonoBehaviour
     }
 
 
-    private void OnPointerEnter(GameObject gObj)
+    private void OnPointerEnter(GameObject gObj, UnityEngine.EventSystems.PointerEventData eventData)
     {
         // Objects named "Slider" use their own hover clips and every other object uses the shared
         // ones, so each needs an Animation holding the matching clip.
@@ -69,7 +69,7 @@ public class TogglePanle : MonoBehaviour
         }
     }
 
-    private void OnPointerExit(GameObject gObj)
+    private void OnPointerExit(GameObject gObj, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (gObj.name.Equals("Slider"))
         {

@@ -421,7 +421,7 @@ public class UIFavoriteList : MonoBehaviour {
 												_itemList [i].gameObject.SetActive (true);
 												// Titles are shortened by MyMonoTools.StringTrunCat
 												// to 9 before display.
-												_itemNameList [i].GetComponent<Text> ().text = MyMonoTools.StringTrunCat (_currentItemInfo [i].title, 9);
+												_itemNameList [i].GetComponent<Text> ().text = MyMonoTools.StringTrunCat (_currentItemInfo [i].title, 9, "..");
 												_itemNameList [i].gameObject.SetActive (true);
 												_itemPlayList [i].gameObject.SetActive (false);
 												_itemDelList [i].gameObject.SetActive (false);

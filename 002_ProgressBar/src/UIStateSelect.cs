@@ -1,7 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using TEUI;
-using TEUI.TEButton;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

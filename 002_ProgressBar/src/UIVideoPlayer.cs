@@ -400,7 +400,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
             UILoadingTipManager.Instance.Hide(true);
         }
 
-        if (StateManager.GetInstance().GetCurrentControlState() == HomeEnum.ControlState.NORMAL)
+        if (StateManager.GetInstance().GetCurrentControlState() == ControlState.HAND)
         {
             UIStateSelectManager.Instance.Show(true);
         }
@@ -939,7 +939,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
 
             // The hand-play panel opens only in NORMAL control state and only if it is not already
             // showing.
-            if (StateManager.GetInstance().GetCurrentControlState() == HomeEnum.ControlState.NORMAL)
+            if (StateManager.GetInstance().GetCurrentControlState() == ControlState.HAND)
             {
                 if (MyMonoTools.CheckUIIsHide(HomeEnum.UIName.UIHandPlayManager))
                 {

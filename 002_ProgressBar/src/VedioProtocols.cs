@@ -1,4 +1,3 @@
-using BestHTTP.WebSocket;
 
 /// <summary>
 /// Response envelope for the category list.

@@ -1,5 +1,4 @@
 using System.Collections;
-using BestHTTP.WebSocket;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -59,7 +59,7 @@ public class videolist : MonoBehaviour {
     {
 
     }
-    private void OnPointerEnter(GameObject gObj)
+    private void OnPointerEnter(GameObject gObj, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (gObj.name.Equals("Slider"))
         {
@@ -71,7 +71,7 @@ public class videolist : MonoBehaviour {
         }
     }
 
-    private void OnPointerExit(GameObject gObj)
+    private void OnPointerExit(GameObject gObj, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (gObj.name.Equals("Slider"))
         {

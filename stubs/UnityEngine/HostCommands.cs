@@ -91,6 +91,8 @@ namespace StandIn
             {
                 pointerCurrentRaycast = new RaycastResult { gameObject = target, worldPosition = target.transform.position, distance = 1f },
                 pointerEnter = target,
+                enterEventCamera = Camera.main,
+                pressEventCamera = Camera.main,
                 clickTime = Time.time,
             };
             switch (kind)

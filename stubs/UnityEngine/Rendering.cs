@@ -222,8 +222,12 @@ namespace UnityEngine
     public class Skybox : Behaviour { public Material material; }
     public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
 
+    public class RuntimeAnimatorController : Object { }
+
     public class Animator : Behaviour
     {
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public void StopPlayback() { playingState = null; }
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get; set; } = 1f;
         public string playingState { get; private set; }
@@ -270,7 +274,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public bool useGravity = true, isKinematic;
+        public bool useGravity = true, isKinematic, freezeRotation;
         public void AddTorque(Vector3 torque) { angularVelocity += torque; }
         public void AddForce(Vector3 force) { velocity += force; }
     }
@@ -294,6 +298,14 @@ namespace UnityEngine
         public bool ignoreParentGroups;
     }
 
-    public class GUIText : Behaviour { public string text = ""; public Color color = Color.white; }
+    public class GUIText : Behaviour { public string text = ""; public Color color = Color.white; public Vector2 pixelOffset; }
+
+    /// <summary>The IMGUI event; the host sends no OnGUI, so there is no current event.</summary>
+    public class Event
+    {
+        public static Event current { get; internal set; }
+        public bool isMouse { get; set; }
+        public int clickCount { get; set; }
+    }
     public class GUIElement : Behaviour { }
 }

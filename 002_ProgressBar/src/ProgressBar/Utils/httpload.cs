@@ -83,7 +83,7 @@ public class httpload : MonoBehaviour
     }
 
 
-    private void OnPointerEnter(GameObject gObj)
+    private void OnPointerEnter(GameObject gObj, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (gObj.name.Equals("Slider"))
         {
@@ -95,7 +95,7 @@ public class httpload : MonoBehaviour
         }
     }
 
-    private void OnPointerExit(GameObject gObj)
+    private void OnPointerExit(GameObject gObj, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (gObj.name.Equals("Slider"))
         {

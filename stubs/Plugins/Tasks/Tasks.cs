@@ -1,0 +1,92 @@
+// Stand-in of the U3D.Threading.Tasks asset: its own Task and Task<T>, handing on to
+// System.Threading.Tasks for workers and to the host's main-thread queue (StandIn.Host.Post).
+// RunInMainThread called on the main thread runs at once; from a worker it runs at the host's next
+// frame. A worker's run counts as work in flight (Host.BeginWork/EndWork), except while it waits
+// in Wait or Result, so that an unpaced frame never waits for a worker that waits for the frame.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using StandIn;
+using Sys = System.Threading.Tasks;
+
+namespace U3D.Threading.Tasks
+{
+    public class Task
+    {
+        [ThreadStatic] static bool working;
+        internal readonly Sys.Task inner;
+
+        internal Task(Sys.Task inner) { this.inner = inner; }
+
+        public bool IsCompleted => inner.IsCompleted;
+        public bool IsFaulted => inner.IsFaulted;
+        public Exception Exception => inner.Exception;
+
+        public static Task Run(Action action) => new Task(Work(() => { action(); return true; }));
+
+        public static Task RunInMainThread(Action action)
+        {
+            if (Host.IsMainThread)
+            {
+                try { action(); return new Task(Sys.Task.CompletedTask); }
+                catch (Exception e) { return new Task(Sys.Task.FromException(e)); }
+            }
+            var done = new Sys.TaskCompletionSource<bool>();
+            Host.Post(() =>
+            {
+                try { action(); done.SetResult(true); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            return new Task(done.Task);
+        }
+
+        /// <summary>Completes when every task in the list has, including tasks added to it meanwhile.</summary>
+        public static Task WhenAll(IList<Task> tasks) => Run(() =>
+        {
+            for (int i = 0; i < tasks.Count; i++) tasks[i].Wait();
+        });
+
+        public void Wait()
+        {
+            if (!working || inner.IsCompleted) { inner.Wait(); return; }
+            Host.EndWork();
+            try { inner.Wait(); }
+            finally { Host.BeginWork(); }
+        }
+
+        public Task ContinueWith(Action<Task> action) => new Task(inner.ContinueWith(_ => Work(() => { action(this); return true; })).Unwrap());
+
+        public Task ContinueInMainThreadWith(Action<Task> action) => new Task(inner.ContinueWith(_ => RunInMainThread(() => action(this)).inner).Unwrap());
+
+        /// <summary>Runs the function on a worker, counted as work in flight; an exception is logged.</summary>
+        internal static Sys.Task<T> Work<T>(Func<T> func)
+        {
+            Host.BeginWork();
+            return Sys.Task.Run(() =>
+            {
+                working = true;
+                try { return func(); }
+                catch (Exception e) { UnityEngine.Debug.LogException(e); throw; }
+                finally { working = false; Host.EndWork(); }
+            });
+        }
+    }
+
+    public class Task<T> : Task
+    {
+        Task(Sys.Task<T> inner) : base(inner) { }
+
+        public static Task<T> Run(Func<T> func) => new Task<T>(Work(func));
+
+        public T Result
+        {
+            get
+            {
+                Wait();
+                return ((Sys.Task<T>)inner).Result;
+            }
+        }
+
+        public Task ContinueWith(Action<Task<T>> action) => new Task(inner.ContinueWith(_ => Work(() => { action(this); return true; })).Unwrap());
+    }
+}
