@@ -4,7 +4,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static weltaRex.Tests.TestHost;
+using static Tests.TestHost;
 
 namespace weltaRex.Tests
 {

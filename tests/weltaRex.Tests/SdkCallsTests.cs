@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Examples.SceneKit;
-using static weltaRex.Tests.TestHost;
+using static Tests.TestHost;
 
 namespace weltaRex.Tests
 {

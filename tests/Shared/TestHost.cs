@@ -1,5 +1,6 @@
-// Test helpers: one stub server for the run, reached through the stand-in's proxy; each test
-// starts from a fresh host with every scene registered, running frames unpaced.
+// Test helpers shared by both test projects: one stub server for the run, reached through the
+// stand-in's proxy; each test starts from a fresh host with every scene registered, running frames
+// unpaced. The app's files (PlayerPrefs...) go to a folder of this test run.
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -10,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace weltaRex.Tests
+namespace Tests
 {
     public static class TestHost
     {
@@ -23,11 +24,15 @@ namespace weltaRex.Tests
                 if (server == null)
                 {
                     server = StubServer.Server.Start();
+                    System.Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", PersistentPath);
                     Host.Proxy = new WebProxy("http://127.0.0.1:" + server.Port);
                 }
                 return server;
             }
         }
+
+        /// <summary>Where PlayerPrefs and the app's files go during tests.</summary>
+        public static readonly string PersistentPath = Path.Combine(Path.GetTempPath(), "standin-tests", System.Diagnostics.Process.GetCurrentProcess().Id.ToString());
 
         /// <summary>A fresh host with the scene loaded and its first frame run; returns the server's
         /// hit count before it.</summary>
@@ -35,7 +40,6 @@ namespace weltaRex.Tests
         {
             int hits = Server.Hits.Count;
             Examples.Program.Setup();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "weltaRex.Tests", "persistent");
             Host.LoadScene(scene);
             Host.Frame();
             return hits;
