@@ -83,6 +83,7 @@ public class CustomReticle : MonoBehaviour, IGvrGazePointer
         // A tap only counts while the ring is filling, where it completes the selection early.
         if(mState == StateDef.Progress)
         {
+            EndLoading();
             ProgressDone();
         }
     }

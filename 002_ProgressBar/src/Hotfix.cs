@@ -87,6 +87,7 @@ public class Hotfix : MonoBehaviour
     public void Awake()
     {
         UnityEngine.Debug.Log("开始正常热更新流程");
+        AddProgressListener(FindObjectOfType<LoadingCtrl>().SetProgress);
         StartCoroutine(HotFixProcess());
     }
 
@@ -261,7 +262,7 @@ public class Hotfix : MonoBehaviour
                 Log("unzip file:" + e.Name + " " + (float)complete / fileCount + "\n");
                 float p = 30 - sumProgress;
                 int add = Mathf.FloorToInt(p * complete / fileCount);
-                AddProgerss(add);
+                SetProgress((int)ProgressDef.Install + sumProgress + add);
             };
             events.FileFailure = delegate (object sender, ScanFailureEventArgs e)
             {
@@ -466,7 +467,7 @@ public class Hotfix : MonoBehaviour
             yield return null;
 
             sumDownload++;
-            AddProgerss(Mathf.FloorToInt(maxP * sumDownload / updateList.Count));
+            SetProgress((int)ProgressDef.CheckLocalFiles + sumProgress + Mathf.FloorToInt(maxP * sumDownload / updateList.Count));
         }
 
         mState = StateDef.LoadStatupScene;

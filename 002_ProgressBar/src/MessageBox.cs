@@ -4,7 +4,7 @@ public class MessageBox : MonoBehaviour
 {
 
     public UIRoot uiRoot;
-    private float doubleClickStart;
+    private float doubleClickStart = -1;
 
     /// <summary>
     /// Awake runs before any Start, so the manager has uiRoot before other scripts show a message.
@@ -19,8 +19,7 @@ public class MessageBox : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // A second Escape within 0.3 seconds of the toast quits. doubleClickStart begins at 0,
-            // so a press in the first 0.3 seconds of play also quits.
+            // A second Escape within 0.3 seconds of the toast quits.
             if ((Time.time - doubleClickStart) < 0.3f)
             {
                 Application.Quit();

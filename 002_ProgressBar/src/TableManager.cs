@@ -3,8 +3,8 @@ using LitJson;
 using UnityEngine;
 
 /// <summary>
-/// 配置表: a table is a JSON array of rows in Resources/tables/&lt;name&gt; (the "tables" bundle's
-/// asset of that name), read on first use.
+/// 配置表: a table is a JSON array of rows, the asset of that name in the loaded "tables" bundle or
+/// Resources/tables/&lt;name&gt;, read on first use.
 /// </summary>
 public class TableManager<T> where T : TableRow
 {
@@ -20,7 +20,14 @@ public class TableManager<T> where T : TableRow
     {
         if (_rows == null)
         {
-            TextAsset text = Resources.Load<TextAsset>("tables/" + _name);
+            // The "tables" bundle that Hotfix preloads comes first; the app's resources otherwise.
+            string error;
+            AssetBundle bundle = AssetBundles.AssetBundleManager.GetLoadedAssetBundle(BundleDef.Table, out error);
+            TextAsset text = bundle != null ? bundle.LoadAsset<TextAsset>(_name) : null;
+            if (text == null)
+            {
+                text = Resources.Load<TextAsset>("tables/" + _name);
+            }
             if (text == null)
             {
                 Debug.LogError("TableManager 没有找到表:" + _name);

@@ -841,8 +841,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
         while (true)
         {
             // This loop runs once a second for as long as the object lives. It is started in the
-            // first-frame callback of each video, after StopAllCoroutines on the control in
-            // ShowVideo.
+            // first-frame callback of each video, after StopAllCoroutines in ShowVideo.
             SetTimeInfo("start");
             SetProgressBar((float)_currentVideoCtrl.PlayTime / (float)_currentVideoCtrl.MaxTime);
             Debug.Log("当前播放时间：" + _currentVideoCtrl.PlayTime);
@@ -904,13 +903,13 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
         if (_currentVideoCtrl != null)
         {
             // Everything from here to the request needs an existing control. The running video is
-            // closed and its coroutines stopped before the new request goes out.
+            // closed and its time loop stopped before the new request goes out.
             _currentVideoCtrl.InitScreenTexture();
             _goodTip.SetActive(true);
             if (_currentVideoCtrl.IsPlaying)
             {
                 _currentVideoCtrl.Close();
-                _currentVideoCtrl.StopAllCoroutines();
+                StopAllCoroutines();
             }
 
             // The close callback is replaced so the previous video's end is only logged.
@@ -1114,7 +1113,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
 
     public void DownItemOnExit(GameObject obj, PointerEventData eventData)
     {
-        _isInDownBox = true;
+        _isInDownBox = false;
     }
 
     public void VideoScreenBoxOnEnter(GameObject obj, PointerEventData eventData)

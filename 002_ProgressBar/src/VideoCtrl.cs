@@ -259,6 +259,8 @@ public class VideoCtrl : MonoBehaviour {
         catch (Exception)
         {
         }
+        IsPlaying = false;
+        IsReady = false;
         if (OnCloseCallback != null)
         {
             OnCloseCallback(movieurl, PlayedTime);

@@ -176,9 +176,8 @@ public class videolist : MonoBehaviour {
         {
 
             file = Localfiles[i];
-            // LastIndexOf returns -1 when "//" is absent, so adding one makes the start 0 and the
-            // whole path is kept.
-            lastFilenameIndex = file.LastIndexOf("//") + 1;
+            // Cuts the path after its last separator, leaving the file name.
+            lastFilenameIndex = file.LastIndexOf(Path.DirectorySeparatorChar) + 1;
             string Allfiles = file.Substring(lastFilenameIndex);
             print("Debug Log  PlayLocalVideo filename=" + Allfiles);
             print("Debug Log localFilename=" + localFilename);
@@ -207,7 +206,7 @@ public class videolist : MonoBehaviour {
         for (int i = startPosition; i < endPosition; i++)
         {
             file = Localfiles[i];
-            int lastFilenameIndex = file.LastIndexOf("//") + 1;
+            int lastFilenameIndex = file.LastIndexOf(Path.DirectorySeparatorChar) + 1;
             string filename = file.Substring(lastFilenameIndex);
             textList[(i - startPosition)].SetActive(true);
             textList[(i - startPosition)].GetComponent<Image>().sprite = pic;
@@ -220,7 +219,7 @@ public class videolist : MonoBehaviour {
                 for (int j = fileslength - startPosition; j < 8; j++)
                 {
                     textList[j].SetActive(false);
-                    textList[j].GetComponentInChildren<Text>().text = string.Empty;
+                    textList[j].GetComponentInChildren<Text>(true).text = string.Empty;
                 }
                 break;
             }

@@ -14,9 +14,10 @@ namespace Examples
         {
             string scene = args.Length > 0 ? args[0] : "loading";
             Setup();
+            if (args.Length > 1) com.unity3d.player.UnityPlayer.SetLaunchRequest(args[1]);
             if (!Host.HasScene(scene))
             {
-                Console.Error.WriteLine("unknown scene " + scene + "; scenes: loading, endgame, endgame-gearvr");
+                Console.Error.WriteLine("unknown scene " + scene + "; scenes: loading, endgame, endgame-gearvr, app, films, launcher, launcher-prehotfix");
                 return 2;
             }
             Host.Paced = true;
@@ -31,6 +32,9 @@ namespace Examples
             Host.Reset();
             Host.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             WeltaRexScenes.Register();
+            LauncherScenes.Register();
+            FilmScenes.Register();
+            AppScenes.Register();
         }
     }
 }

@@ -42,6 +42,10 @@ namespace Examples
             trigger.triggers.Add(entry);
         }
 
+        /// <summary>Sets a serialized field (private ones too), as the inspector would.</summary>
+        public static void Set(Component c, string field, object value) =>
+            c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+
         public static Camera MainCamera()
         {
             GameObject go = Make("Main Camera", null);

@@ -1,11 +1,14 @@
 // Stand-in for every server the project's code names, reached through the proxy setting: the
 // content API (data/catalogue.json), the movie-list and HttpCamera APIs of the older versions
 // (data/movies.json), the partner streams, the ad tracker, and files: the images and media that the
-// catalogues name (data/img, data/media) and anything under data/www/<host>/<path>.
+// catalogues name (data/img, data/media) and anything under data/www/<host>/<path>; a folder there
+// answers as an asset bundle of the stand-in's form: a zip of its files (stored, fixed time, names
+// in order), the same bytes each time, so an update list can name its MD5.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -110,7 +113,7 @@ namespace StubServer
                 }
                 else if (file != null)
                 {
-                    body = File.ReadAllBytes(file);
+                    body = Directory.Exists(file) ? Bundle(file) : File.ReadAllBytes(file);
                     rs.ContentType = TypeOf(file);
                 }
                 else if (host != "track.adserver.example") rs.StatusCode = 404;
@@ -242,7 +245,20 @@ namespace StubServer
         {
             if (files.TryGetValue(host + path + query, out string file) || files.TryGetValue(host + path, out file)) return Path.Combine(Data, file);
             string www = Path.Combine(Data, "www", host) + Uri.UnescapeDataString(path);
-            return File.Exists(www) ? www : null;
+            return File.Exists(www) || Directory.Exists(www) ? www : null;
+        }
+
+        static byte[] Bundle(string folder)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                foreach (string f in Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    ZipArchiveEntry e = zip.CreateEntry(Path.GetFileName(f), CompressionLevel.NoCompression);
+                    e.LastWriteTime = new DateTimeOffset(2020, 1, 1, 0, 0, 0, TimeSpan.Zero);
+                    using (Stream s = e.Open()) s.Write(File.ReadAllBytes(f));
+                }
+            return ms.ToArray();
         }
 
         void AddFile(JsonNode url, string file) { files[url.ToString().Substring(7)] = file; }

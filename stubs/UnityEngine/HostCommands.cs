@@ -24,6 +24,8 @@ namespace StandIn
         /// <summary>Called with the command ("enter", "click"...) and its target before the events are
         /// sent; the gaze input module of the VR stand-in follows the pointer through it.</summary>
         public static event Action<string, GameObject> PointerHook;
+        /// <summary>Further commands by name (a device's or a system service's), called with the argument.</summary>
+        public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
 
         /// <summary>Reads commands until the end of input or quit, then quits.</summary>
         public static void Run(TextReader input)
@@ -60,7 +62,10 @@ namespace StandIn
                 case "resume": Broadcast("OnApplicationPause", false); break;
                 case "dump": Console.Write(Dump(arg)); break;
                 case "quit": Quit(); break;
-                default: Debug.LogWarning("unknown command: " + line); break;
+                default:
+                    if (Commands.TryGetValue(parts[0], out Action<string> command)) command(arg);
+                    else Debug.LogWarning("unknown command: " + line);
+                    break;
             }
             return !QuitRequested;
         }
@@ -87,9 +92,14 @@ namespace StandIn
         public static void Pointer(string kind, GameObject target)
         {
             PointerHook?.Invoke(kind, target);
+            Camera cam = Camera.main;
+            var hit = new RaycastResult { gameObject = target, worldPosition = target.transform.position, distance = cam != null ? Vector3.Distance(cam.transform.position, target.transform.position) : 1f };
             var data = new PointerEventData(EventSystem.current)
             {
-                pointerCurrentRaycast = new RaycastResult { gameObject = target, worldPosition = target.transform.position, distance = 1f },
+                // The gaze meets the target at its position: the raycast and the screen point say so.
+                pointerCurrentRaycast = hit,
+                pointerPressRaycast = hit,
+                position = cam != null ? (Vector2)cam.WorldToScreenPoint(target.transform.position) : Vector2.zero,
                 pointerEnter = target,
                 enterEventCamera = Camera.main,
                 pressEventCamera = Camera.main,
@@ -172,6 +182,7 @@ namespace StandIn
             if (!go.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(go.name);
             if (go.transform.localScale != Vector3.one) sb.Append(" scale=").Append(go.transform.localScale);
+            if (go.transform.localPosition.z != 0) sb.Append(" z=").Append(Show(go.transform.localPosition.z));
             foreach (Component c in go.components.Skip(1))
             {
                 if (c.destroyed) continue;
@@ -184,6 +195,7 @@ namespace StandIn
                     info.Add(m + "=" + Show(v));
                 }
                 if (c is Renderer r && r.material.mainTexture != null) info.Add("mainTexture=" + Show(r.material.mainTexture));
+                if (c is UnityEngine.UI.Graphic g && g.color != Color.white) info.Add("color=" + g.color);
                 object enabled = Member(t, "enabled", c);
                 if (enabled is bool e && !e) info.Add("off");
                 sb.Append(" [").Append(t.Name).Append(info.Count > 0 ? " " + string.Join(" ", info) : "").Append(']');

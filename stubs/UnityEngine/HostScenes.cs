@@ -39,6 +39,8 @@ namespace StandIn
         /// once a bundle naming it is loaded (see <see cref="AvailableFromBundle"/>).</summary>
         public static void RegisterScene(string name, Action build, int buildIndex = -1, bool bundleOnly = false)
         {
+            // A build index names one scene: the latest registration takes it.
+            foreach (SceneEntry s in scenes.Values) if (buildIndex >= 0 && s.index == buildIndex) s.index = -1;
             scenes[name] = new SceneEntry { name = name, index = buildIndex, build = build, bundleOnly = bundleOnly };
         }
 

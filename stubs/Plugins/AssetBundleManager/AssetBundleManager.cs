@@ -131,9 +131,12 @@ namespace AssetBundles
             return new AssetBundleLoadOperationLevel(assetBundleName, levelName, isAdditive, isManualActive);
         }
 
-        /// <summary>The bundle once it and its dependencies are loaded; null, with the error, if one failed.</summary>
+        /// <summary>The bundle once it and its dependencies are loaded; null, with the error, if one failed
+        /// (and null when nothing asked for it).</summary>
         public static AssetBundle GetLoadedAssetBundle(string assetBundleName, out string error)
         {
+            error = null;
+            if (!bundles.ContainsKey(assetBundleName)) return null;
             Poll(assetBundleName, out AssetBundle bundle, out error);
             return bundle;
         }

@@ -5,7 +5,8 @@
 // under a GvrHead the head turns and the camera keeps its own rotation at identity.
 // GazeInputModule follows the host's pointer commands (Host.PointerHook): enter/exit -> the gaze
 // pointer's OnGazeStart/OnGazeExit, down/up -> OnGazeTriggerStart/End, OnGazeStay each frame
-// while an object is gazed; OnGazeEnabled/OnGazeDisabled when the pointer is set or cleared.
+// while an object is gazed; OnGazeEnabled/OnGazeDisabled when the pointer is set or cleared; when
+// the pointer reports Triggered (its own click), the gazed object gets a click and the trigger is reset.
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -100,6 +101,9 @@ public interface IGvrGazePointer
     void OnGazeTriggerStart(Camera camera);
     void OnGazeTriggerEnd(Camera camera);
     void GetPointerRadius(out float innerRadius, out float outerRadius);
+    /// <summary>The pointer's own click (a completed gaze fill); the module clicks the gazed object and resets it.</summary>
+    bool Triggered { get; }
+    void ResetTrigger();
 }
 
 /// <summary>Put it beside the EventSystem, so that EventSystem.current.currentInputModule finds it.</summary>
@@ -146,6 +150,11 @@ public class GazeInputModule : BaseInputModule
         SyncPointer();
         if ((object)gazed != null && !gazed.activeInHierarchy) Exit();
         if (gazed != null) gazePointer?.OnGazeStay(Camera.main, gazed, gazed.transform.position, IsInteractive(gazed));
+        if (gazed != null && gazePointer != null && gazePointer.Triggered)
+        {
+            gazePointer.ResetTrigger();
+            Host.Pointer("click", gazed);
+        }
     }
 
     void SyncPointer()

@@ -52,6 +52,7 @@ namespace com.dorteren.vr
         {
             if (typed.Length == 0) return;
             DisplayText[displayId] = (DisplayText.TryGetValue(displayId, out string t) ? t : "") + typed;
+            Debug.Log("display " + displayId + " text: " + DisplayText[displayId]);
             typed = "";
         }
 

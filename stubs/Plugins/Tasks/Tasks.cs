@@ -16,7 +16,17 @@ namespace U3D.Threading.Tasks
         [ThreadStatic] static bool working;
         internal readonly Sys.Task inner;
 
-        internal Task(Sys.Task inner) { this.inner = inner; }
+        int waiting;
+
+        internal Task(Sys.Task inner)
+        {
+            this.inner = inner;
+            // Workers waiting in Wait are counted again as the task completes, before they wake, and
+            // continuations start on the completing thread: no unpaced frame slips in between.
+            inner.ContinueWith(_ => { lock (this) for (; waiting > 0; waiting--) Host.BeginWork(); }, Sync);
+        }
+
+        internal const Sys.TaskContinuationOptions Sync = Sys.TaskContinuationOptions.ExecuteSynchronously;
 
         public bool IsCompleted => inner.IsCompleted;
         public bool IsFaulted => inner.IsFaulted;
@@ -48,27 +58,32 @@ namespace U3D.Threading.Tasks
 
         public void Wait()
         {
-            if (!working || inner.IsCompleted) { inner.Wait(); return; }
-            Host.EndWork();
-            try { inner.Wait(); }
-            finally { Host.BeginWork(); }
+            if (!working) { inner.Wait(); return; }
+            lock (this)
+            {
+                if (inner.IsCompleted) { inner.Wait(); return; }
+                waiting++;
+                Host.EndWork();
+            }
+            inner.Wait();
         }
 
-        public Task ContinueWith(Action<Task> action) => new Task(inner.ContinueWith(_ => Work(() => { action(this); return true; })).Unwrap());
+        public Task ContinueWith(Action<Task> action) => new Task(inner.ContinueWith(_ => Work(() => { action(this); return true; }), Sync).Unwrap());
 
-        public Task ContinueInMainThreadWith(Action<Task> action) => new Task(inner.ContinueWith(_ => RunInMainThread(() => action(this)).inner).Unwrap());
+        public Task ContinueInMainThreadWith(Action<Task> action) => new Task(inner.ContinueWith(_ => RunInMainThread(() => action(this)).inner, Sync).Unwrap());
 
-        /// <summary>Runs the function on a worker, counted as work in flight; an exception is logged.</summary>
+        /// <summary>Runs the function on a worker thread of its own (workers that wait for the main
+        /// thread must not starve the pool), counted as work in flight; an exception is logged.</summary>
         internal static Sys.Task<T> Work<T>(Func<T> func)
         {
             Host.BeginWork();
-            return Sys.Task.Run(() =>
+            return Sys.Task.Factory.StartNew(() =>
             {
                 working = true;
                 try { return func(); }
                 catch (Exception e) { UnityEngine.Debug.LogException(e); throw; }
                 finally { working = false; Host.EndWork(); }
-            });
+            }, System.Threading.CancellationToken.None, Sys.TaskCreationOptions.LongRunning, Sys.TaskScheduler.Default);
         }
     }
 
@@ -87,6 +102,6 @@ namespace U3D.Threading.Tasks
             }
         }
 
-        public Task ContinueWith(Action<Task<T>> action) => new Task(inner.ContinueWith(_ => Work(() => { action(this); return true; })).Unwrap());
+        public Task ContinueWith(Action<Task<T>> action) => new Task(inner.ContinueWith(_ => Work(() => { action(this); return true; }), Sync).Unwrap());
     }
 }

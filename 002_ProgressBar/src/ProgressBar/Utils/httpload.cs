@@ -129,13 +129,15 @@ public class httpload : MonoBehaviour
             JsonData jd = JsonMapper.ToObject(str);
             print(str);
             // errno 20001 means the requested page holds no films, so the page offset that Addpage
-            // advanced is wound back here to keep startNum on the last real page.
+            // advanced is wound back here to keep startNum on the last real page, which is fetched
+            // again because Addpage cleared its lists.
             id = (int)jd["errno"];
             if (id == 20001)
             {
                 infolabe.text = "已经是最后一页了";
                 Invoke("Clearlable", 2.0f);
                 startNum -= pageMovieNum;
+                StartCoroutine(Startinfo());
             }
             else
             {
@@ -332,6 +334,9 @@ public class httpload : MonoBehaviour
     /// </summary>
     public void Addpage()
     {
+        // A poster load still running for the page being left stops, so that spriteList stays in
+        // step with the slots.
+        StopAllCoroutines();
         allpiclist.Clear();
         spriteList.Clear();
         moveinfo.Clear();
@@ -368,6 +373,7 @@ public class httpload : MonoBehaviour
         {
             // The lists are cleared right after the request starts; this still happens before its
             // response arrives, because the coroutine waits on the download first.
+            StopAllCoroutines();
             StartCoroutine(Startinfo());
             allpiclist.Clear();
             spriteList.Clear();
