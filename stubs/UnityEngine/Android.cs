@@ -29,9 +29,6 @@ namespace UnityEngine
 
         internal AndroidJavaObject(object target) { this.target = target; type = target.GetType(); }
 
-        /// <summary>The C# object standing in for the Java one (for the stand-ins themselves).</summary>
-        public object JavaSide => target;
-
         internal static Type FindClass(string className)
         {
             string name = className.Replace('/', '.').Replace('$', '+');
@@ -105,8 +102,6 @@ namespace UnityEngine
             throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName + " in " + type.FullName);
         }
 
-        public IntPtr GetRawObject() => new IntPtr(target?.GetHashCode() ?? 0);
-        public IntPtr GetRawClass() => new IntPtr(type.GetHashCode());
         public void Dispose() { }
     }
 

@@ -28,7 +28,6 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem != null ? eventSystem.currentInputModule : null; }
         public BaseInputModule currentInputModule { get; }
-        public GameObject selectedObject { get; set; }
         public bool used { get; private set; }
         public void Use() { used = true; }
     }
@@ -38,8 +37,6 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public float distance;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
         public bool isValid => gameObject != null;
     }
 
@@ -51,17 +48,13 @@ namespace UnityEngine.EventSystems
         public Camera enterEventCamera { get; set; }
         public Camera pressEventCamera { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public int clickCount { get; set; } = 1;
         public float clickTime { get; set; }
-        public int pointerId { get; set; }
         public InputButton button { get; set; }
-        public bool dragging { get; set; }
         public List<GameObject> hovered = new List<GameObject>();
     }
 
@@ -69,8 +62,6 @@ namespace UnityEngine.EventSystems
     {
         protected EventSystem eventSystem => EventSystem.current;
         public virtual void Process() { }
-        public virtual bool IsModuleSupported() => true;
-        public virtual bool ShouldActivateModule() => enabled;
     }
 
     public class EventSystem : UIBehaviour
@@ -83,10 +74,6 @@ namespace UnityEngine.EventSystems
         }
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
         public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        public bool IsPointerOverGameObject() => false;
 
         void OnEnable() { if (currentSystem == null) currentSystem = this; }
         void OnDisable() { if (currentSystem == this) currentSystem = null; }

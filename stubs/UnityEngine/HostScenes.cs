@@ -97,7 +97,6 @@ namespace StandIn
             {
                 foreach (GameObject r in roots.ToArray())
                     if (!r.keepOnLoad) DestroyNow(r);
-                foreach (string s in loadedScenes.ToArray()) SceneManager.RaiseUnloaded(s);
                 loadedScenes.Clear();
                 Time.LevelLoaded();
                 SceneManager.activeSceneName = e.name;
@@ -111,7 +110,6 @@ namespace StandIn
                 using (DeferAwake()) e.build();
             }
             finally { buildingScene = before; }
-            SceneManager.RaiseLoaded(e.name, mode);
         }
 
         internal static bool UnloadScene(string name)
@@ -120,7 +118,6 @@ namespace StandIn
             foreach (GameObject r in roots.Where(x => x.sceneName == name).ToArray()) DestroyNow(r);
             loadedScenes.Remove(name);
             if (SceneManager.activeSceneName == name) SceneManager.activeSceneName = loadedScenes.FirstOrDefault();
-            SceneManager.RaiseUnloaded(name);
             return true;
         }
 

@@ -87,7 +87,6 @@ namespace UnityEngine
         public float progress => done ? 1f : 0f;
         public string error => done ? errorText : null;
         public byte[] bytes => done ? data ?? new byte[0] : new byte[0];
-        public int bytesDownloaded => bytes.Length;
         public int size => bytes.Length;
         public string text
         {
@@ -118,9 +117,6 @@ namespace UnityEngine
             texture.LoadImage(bytes);
             texture.name = Path.GetFileNameWithoutExtension(new Uri(url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(url).AbsolutePath : url);
         }
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 
         public void Dispose() { }
     }

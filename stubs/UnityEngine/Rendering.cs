@@ -69,12 +69,6 @@ namespace UnityEngine
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) => Color.white;
-        public void Resize(int w, int h) { width = w; height = h; }
-        public byte[] EncodeToPNG() => new byte[0];
-        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
-        public static Texture2D blackTexture => new Texture2D(4, 4) { name = "black" };
     }
 
     public class RenderTexture : Texture
@@ -105,9 +99,7 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; } = int.MaxValue;
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -120,7 +112,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Vector2 mainTextureScale { get { return Get("_MainTex_ST", Vector2.one); } set { props["_MainTex_ST"] = value; } }
         public Vector2 mainTextureOffset { get { return Get("_MainTex_Offset", Vector2.zero); } set { props["_MainTex_Offset"] = value; } }
-        public int renderQueue { get; set; } = 2000;
         T Get<T>(string key, T fallback) => props.TryGetValue(key, out object v) && v is T t ? t : fallback;
         public void SetFloat(string key, float v) { props[key] = v; }
         public float GetFloat(string key) => Get(key, 0f);
@@ -130,9 +121,6 @@ namespace UnityEngine
         public void SetTexture(string key, Texture v) { props[key] = v; }
         public Texture GetTexture(string key) => Get<Texture>(key, null);
         public void SetVector(string key, Vector4 v) { props[key] = v; }
-        public void SetTextureScale(string key, Vector2 v) { props[key + "_ST"] = v; }
-        public void SetTextureOffset(string key, Vector2 v) { props[key + "_Offset"] = v; }
-        public bool HasProperty(string key) => true;
         internal override Object CloneAsset() => new Material(this);
     }
 
@@ -141,8 +129,6 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
         public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
     }
 
@@ -153,38 +139,23 @@ namespace UnityEngine
         public bool enabled = true;
         Material mat;
         public Material material { get { return mat ?? (mat = new Material((Shader)null) { name = "Default-Material" }); } set { mat = value; } }
-        public Material sharedMaterial { get { return material; } set { mat = value; } }
         public Material[] materials { get { return new[] { material }; } set { mat = value != null && value.Length > 0 ? value[0] : null; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
         public int sortingOrder { get; set; }
         public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public RenderTexture targetTexture;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = Color.black;
-        public bool orthographic;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
         public static Camera main => Host.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-        public static Camera current => main;
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
@@ -200,8 +171,6 @@ namespace UnityEngine
             return new Vector3((l.x / halfW + 1) / 2 * Screen.width, (l.y / halfH + 1) / 2 * Screen.height, l.z);
         }
         public Ray ScreenPointToRay(Vector3 p) => new Ray(transform.position, ScreenToWorldPoint(new Vector3(p.x, p.y, 1)) - transform.position);
-        public void Render() { }
-        public void ResetAspect() { }
     }
 
     public static class Graphics
@@ -210,17 +179,7 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
         public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
     }
-
-    public struct Matrix4x4
-    {
-        public static Matrix4x4 identity => new Matrix4x4();
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4();
-    }
-
-    public class Skybox : Behaviour { public Material material; }
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
 
     public class RuntimeAnimatorController : Object { }
 
@@ -235,32 +194,21 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void Play(string stateName) { playingState = stateName; }
         public void Play(string stateName, int layer) { playingState = stateName; }
-        public void Rebind() { parameters.Clear(); }
         /// <summary>For the host's dump: "name=value" of each parameter set.</summary>
         public string parametersText => string.Join(" ", parameters.Select(kv => kv.Key + "=" + kv.Value));
     }
 
-    public class AnimationState { public string name; public float speed = 1f; public float time; public float length = 1f; public bool enabled; public float normalizedTime; }
     public class AnimationClip : Object { public float length = 1f; }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public class Animation : Behaviour
     {
-        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public string playing { get; private set; }
-        public AnimationState this[string name] { get { if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState { name = name }; return s; } }
         public bool Play() { playing = clip != null ? clip.name : "default"; return true; }
         public bool Play(string name) { playing = name; return true; }
-        public bool Play(string name, PlayMode mode) => Play(name);
-        public void CrossFade(string name) { playing = name; }
         public void Stop() { playing = null; }
         public void Stop(string name) { if (playing == name) playing = null; }
         public bool isPlaying => playing != null;
@@ -269,33 +217,21 @@ namespace UnityEngine
 
     public class Collider : Component { public bool enabled = true; public bool isTrigger; }
     public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
-    public class SphereCollider : Collider { public float radius = 0.5f; }
-    public class MeshCollider : Collider { }
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public bool useGravity = true, isKinematic, freezeRotation;
-        public void AddTorque(Vector3 torque) { angularVelocity += torque; }
-        public void AddForce(Vector3 force) { velocity += force; }
+        public bool freezeRotation;
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.WorldSpace;
-        public Camera worldCamera;
         public int sortingOrder;
-        public bool overrideSorting;
-        public float planeDistance = 100f;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public class GUIText : Behaviour { public string text = ""; public Color color = Color.white; public Vector2 pixelOffset; }
@@ -307,5 +243,4 @@ namespace UnityEngine
         public bool isMouse { get; set; }
         public int clickCount { get; set; }
     }
-    public class GUIElement : Behaviour { }
 }

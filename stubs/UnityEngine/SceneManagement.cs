@@ -13,20 +13,12 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { this.name = name; }
         public string name { get; }
         public int buildIndex => Host.SceneIndex(name);
-        public bool isLoaded => Host.IsSceneLoaded(name);
-        public bool IsValid() => name != null && Host.IsSceneLoaded(name);
-        public GameObject[] GetRootGameObjects() => Host.SceneRoots(name);
     }
 
     public static class SceneManager
     {
         internal static string activeSceneName;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        internal static void RaiseLoaded(string name, LoadSceneMode mode) { sceneLoaded?.Invoke(new Scene(name), mode); }
-        internal static void RaiseUnloaded(string name) { sceneUnloaded?.Invoke(new Scene(name)); }
 
-        public static int sceneCount => Host.LoadedSceneCount;
         public static Scene GetActiveScene() => new Scene(activeSceneName);
         public static bool SetActiveScene(Scene scene) { if (!Host.IsSceneLoaded(scene.name)) return false; activeSceneName = scene.name; return true; }
         public static Scene GetSceneByName(string name) => new Scene(Host.IsSceneLoaded(name) ? name : null);
@@ -39,12 +31,5 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(Host.SceneName(sceneBuildIndex));
         public static bool UnloadScene(string sceneName) => Host.UnloadScene(sceneName);
         public static bool UnloadScene(Scene scene) => Host.UnloadScene(scene.name);
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            if (!Host.UnloadScene(sceneName)) return null;
-            op.Finish();
-            return op;
-        }
     }
 }

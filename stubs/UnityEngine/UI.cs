@@ -46,10 +46,6 @@ namespace UnityEngine.UI
         public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform ?? transform.ReplaceWithRect();
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public void SetAllDirty() { }
-        public void SetNativeSize() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) { color = target; }
     }
 
     public class MaskableGraphic : Graphic { public bool maskable = true; }
@@ -57,36 +53,23 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public float fillAmount = 1f;
         public Type type;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public bool fillClockwise = true;
-        public int fillOrigin;
-        public bool preserveAspect;
         public Texture mainTexture => sprite != null ? sprite.texture : null;
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
         /// <summary>The texture, or while it is null the material's (a video player draws there).</summary>
         public Texture mainTexture => texture != null ? texture : material != null ? material.mainTexture : null;
     }
-
-    public class Font : Object { }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
         public int fontSize = 14;
-        public Font font;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public float preferredWidth => text.Length * fontSize * 0.6f;
     }
 
     public class Selectable : UIBehaviour
@@ -95,7 +78,6 @@ namespace UnityEngine.UI
         public Graphic targetGraphic;
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public bool IsInteractable() => interactable && enabled;
-        public virtual void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -108,15 +90,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool on;
-        public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(on); } }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
-    }
-
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
@@ -127,15 +100,8 @@ namespace UnityEngine.UI
     }
 
     public class GraphicRaycaster : BaseRaycaster { }
-    public class CanvasScaler : UIBehaviour { }
-    public class Mask : UIBehaviour { }
-    public class LayoutGroup : UIBehaviour { }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize, spacing; }
-    public class HorizontalLayoutGroup : LayoutGroup { }
-    public class VerticalLayoutGroup : LayoutGroup { }
 }
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
