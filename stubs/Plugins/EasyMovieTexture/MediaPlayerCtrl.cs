@@ -13,7 +13,6 @@ using UnityEngine;
 
 public class MediaPlayerCtrl : MonoBehaviour
 {
-    public enum MEDIAPLAYER_STATE { NOT_READY, READY, END, PLAYING, PAUSED, STOPPED, ERROR }
 
     /// <summary>The values of Android's MediaPlayer error codes.</summary>
     public enum MEDIAPLAYER_ERROR
@@ -79,20 +78,6 @@ public class MediaPlayerCtrl : MonoBehaviour
     public void SeekTo(int iSeek) { decoder.SeekTo(iSeek); }
     public void SetVolume(float fVolume) { volume = fVolume; }
     public void SetBrightness(float fBrightness) { brightness = fBrightness; }
-
-    public MEDIAPLAYER_STATE GetCurrentState()
-    {
-        switch (decoder.Current)
-        {
-            case MediaDecoder.State.Ready: return MEDIAPLAYER_STATE.READY;
-            case MediaDecoder.State.Playing: return MEDIAPLAYER_STATE.PLAYING;
-            case MediaDecoder.State.Paused: return MEDIAPLAYER_STATE.PAUSED;
-            case MediaDecoder.State.Stopped: return MEDIAPLAYER_STATE.STOPPED;
-            case MediaDecoder.State.End: return MEDIAPLAYER_STATE.END;
-            case MediaDecoder.State.Error: return MEDIAPLAYER_STATE.ERROR;
-            default: return MEDIAPLAYER_STATE.NOT_READY;
-        }
-    }
 
     void Update()
     {
