@@ -5,7 +5,6 @@
 // its serialized references. Scene "app" opens "MainScenes" (the player checks the scene's name).
 using System;
 using System.Linq;
-using System.Reflection;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -225,19 +224,6 @@ namespace Examples
         {
             foreach (string n in path.Split('/')) parent = parent.Find(n) ?? Make(n, parent).transform;
             return parent;
-        }
-
-        /// <summary>Sets serialized fields (private ones too) by name: name, value, name, value...</summary>
-        static T Set<T>(T target, params object[] pairs)
-        {
-            for (int i = 0; i < pairs.Length; i += 2)
-            {
-                FieldInfo f = null;
-                for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
-                    f = t.GetField((string)pairs[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                (f ?? throw new MissingFieldException(target.GetType().Name, (string)pairs[i])).SetValue(target, pairs[i + 1]);
-            }
-            return target;
         }
     }
 }

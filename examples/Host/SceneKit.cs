@@ -1,6 +1,7 @@
 // Small helpers for the scene builders: objects under a parent, UI objects, and the serialized
 // wiring a scene would hold (button clicks and EventTrigger entries).
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -42,9 +43,19 @@ namespace Examples
             trigger.triggers.Add(entry);
         }
 
-        /// <summary>Sets a serialized field (private ones too), as the inspector would.</summary>
-        public static void Set(Component c, string field, object value) =>
-            c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+        /// <summary>Sets serialized fields (private ones too, of base classes too), as the inspector
+        /// would: pairs of field name and value.</summary>
+        public static T Set<T>(T target, params object[] pairs)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                FieldInfo f = null;
+                for (Type t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField((string)pairs[i], flags);
+                (f ?? throw new MissingFieldException(target.GetType().Name, (string)pairs[i])).SetValue(target, pairs[i + 1]);
+            }
+            return target;
+        }
 
         public static Camera MainCamera()
         {
