@@ -67,11 +67,21 @@ namespace weltaRex.Tests
             Assert.DoesNotContain(HitsSince(hits), h => h.Contains("ad1/completed"));
         }
 
+        class StartController : IStartGameController
+        {
+            public bool active;
+            public void SetActive(bool isActive) { active = isActive; }
+            public void OnStartGame() { }
+        }
+
         [Fact]
-        public void W2_StartButtonActivatesTheLoadedScene()
+        public void W2_StartButtonActivatesTheLoadedSceneAndRegisteredControllersAreEnabledFirst()
         {
             Start("loading");
+            var controller = new StartController();
+            At("LoadingController").GetComponent<LoadingController>().AddStartGameController(controller);
             Assert.True(Host.WaitUntil(() => At("GameLoadingCanvas/StartButton").activeInHierarchy, 10));
+            Assert.True(controller.active);
             Host.Command("click GameLoadingCanvas/StartButton");
             Host.Wait(0.2f);
             Assert.True(ActiveScene("FirstScene"));
