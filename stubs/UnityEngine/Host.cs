@@ -78,7 +78,12 @@ namespace StandIn
 
         /// <summary>Network or file work in flight; an unpaced frame waits for it first.</summary>
         public static void BeginWork() { Interlocked.Increment(ref pendingWork); }
-        public static void EndWork() { Interlocked.Decrement(ref pendingWork); }
+        public static void EndWork() { Volatile.Write(ref lastWorkEnd, clock.ElapsedTicks); Interlocked.Decrement(ref pendingWork); }
+
+        /// <summary>Work that ends often hands on to more (a continuation, a main-thread step): an
+        /// unpaced frame also waits this long after the last end, so that chains run as on a device.</summary>
+        static readonly long settleTicks = Stopwatch.Frequency / 100;
+        static long lastWorkEnd;
 
         // ---------------------------------------------------------------- objects
 
@@ -351,6 +356,7 @@ namespace StandIn
                     case WaitForEndOfFrame _: c.waitingOn = EndOfFrame; return;
                     case Coroutine other: if (other.done) continue; c.waitingOn = other; return;
                     case AsyncOperation op: c.waitingOn = op; return;
+                    case CustomYieldInstruction custom: c.waitingOn = custom; return;
                     case IEnumerator nested: c.stack.Push(nested); c.waitingOn = nested; continue;
                     default: c.waitingOn = NextFrame; return;
                 }
@@ -380,6 +386,7 @@ namespace StandIn
                 else if (w is WaitForSeconds) ready = Time.time >= c.resumeAt - 1e-5f;
                 else if (w is Coroutine other) ready = other.done;
                 else if (w is AsyncOperation op) ready = op.isDone;
+                else if (w is CustomYieldInstruction custom) ready = !custom.keepWaiting;
                 else ready = true;
                 if (ready) Step(c);
             }
@@ -425,7 +432,7 @@ namespace StandIn
             else
             {
                 var waited = Stopwatch.StartNew();
-                while (Volatile.Read(ref pendingWork) > 0 && waited.Elapsed.TotalSeconds < 10) Thread.Sleep(1);
+                while ((Volatile.Read(ref pendingWork) > 0 || clock.ElapsedTicks - Volatile.Read(ref lastWorkEnd) < settleTicks) && waited.Elapsed.TotalSeconds < 10) Thread.Sleep(1);
             }
             Time.Advance(FrameStep);
             while (posted.TryDequeue(out Action a))
