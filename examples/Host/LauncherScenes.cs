@@ -269,12 +269,5 @@ namespace Examples
                 "m_SelectFlags", new[] { "App", "Game", "Movie", "Photo", "Home" }.Select(n => Make(n, flags)).ToArray());
             return desktop;
         }
-
-        /// <summary>Sets serialized fields by name (name, value pairs), as the scene file does.</summary>
-        static T Set<T>(T target, params object[] pairs) where T : Component
-        {
-            for (int i = 0; i < pairs.Length; i += 2) SceneKit.Set(target, (string)pairs[i], pairs[i + 1]);
-            return target;
-        }
     }
 }
