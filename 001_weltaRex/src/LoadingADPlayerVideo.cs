@@ -29,6 +29,7 @@ namespace weltaRex
         bool isLoadingCompleted = false;
         bool isSkipped = false;
         bool isFinished = false;
+        bool isSkipADButtonShown = false;
         Coroutine playCoroutine;
         WaitForSeconds checkInterval = new WaitForSeconds(0.1f);
 
@@ -77,9 +78,14 @@ namespace weltaRex
                     isThisIsADVisible = false;
                     videoScreenCanvas.HideThisIsAD();
                 }
-                if (isLoadingCompleted && skipOffset >= 0 && playedTime >= skipOffset)
+                if (!isSkipADButtonShown && isLoadingCompleted && skipOffset >= 0 && playedTime >= skipOffset)
                 {
+                    isSkipADButtonShown = true;
                     videoScreenCanvas.ShowSkipADButton();
+                    loadingController.skipADControllers.ForEach(delegate(ISkipADController controller)
+                    {
+                        controller.SetActive(true);
+                    });
                 }
                 yield return checkInterval;
             }

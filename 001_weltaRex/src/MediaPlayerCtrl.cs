@@ -15,6 +15,7 @@ namespace weltaRex
         const string PLAYER_CLASS = "com.weltarex.vrad.VideoPlayer";
 
         // Java player states.
+        const int STATE_IDLE = 0;
         const int STATE_LOADING = 1;
         const int STATE_READY = 2;
         const int STATE_PLAYING = 3;
@@ -78,7 +79,7 @@ namespace weltaRex
                 }
                 return;
             }
-            if (state == STATE_LOADING)
+            if (state == STATE_IDLE || state == STATE_LOADING)
             {
                 return;
             }

@@ -31,7 +31,6 @@ public class Desktop : MonoBehaviour
 
     void Start()
     {
-        ChangeSelect(enumType.CONTENT_TYPE.HOME);
         ShowHome();
     }
 
@@ -46,6 +45,7 @@ public class Desktop : MonoBehaviour
 
     public void ShowHome()
     {
+        ChangeSelect(enumType.CONTENT_TYPE.HOME);
         ShowView(m_Home.gameObject);
         m_Home.Show();
     }

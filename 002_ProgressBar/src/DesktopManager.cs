@@ -29,11 +29,12 @@ public class DesktopManager : MonoBehaviour
         m_SlotPos = new Vector3[m_Desktops.Length];
         m_SlotRot = new Quaternion[m_Desktops.Length];
         m_Scale = new Vector3[m_Desktops.Length];
+        // Slots run from left to right, whatever the desktops' indexes.
+        m_Order.AddRange(Enumerable.Range(0, m_Desktops.Length).OrderBy(i => m_Desktops[i].transform.localPosition.x));
         for (int i = 0; i < m_Desktops.Length; i++)
         {
-            m_Order.Add(i);
-            m_SlotPos[i] = m_Desktops[i].transform.localPosition;
-            m_SlotRot[i] = m_Desktops[i].transform.localRotation;
+            m_SlotPos[i] = m_Desktops[m_Order[i]].transform.localPosition;
+            m_SlotRot[i] = m_Desktops[m_Order[i]].transform.localRotation;
             m_Scale[i] = m_Desktops[i].transform.localScale;
         }
     }

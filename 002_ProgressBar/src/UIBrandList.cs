@@ -149,10 +149,8 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
 
     private void ButtonAddListener()
     {
-        // += adds a handler on each call, so repeated FirstAction calls stack page turns per
-        // click.
-        EventTriggerListener.Get(Left_Arrow).onClick += PageLeftArrowClick;
-        EventTriggerListener.Get(Right_Arrow).onClick += PageRightArrowClick;
+        EventTriggerListener.Get(Left_Arrow).onClick = PageLeftArrowClick;
+        EventTriggerListener.Get(Right_Arrow).onClick = PageRightArrowClick;
         for (int i = 0, count = _brandList.Length; i < count; i++)
         {
             // Item handlers use =, so repeated setup replaces rather than stacks them.

@@ -161,14 +161,13 @@ public class UIFavoriteList : MonoBehaviour {
 				
 				//记录页码
 				int itemNumMax;
-				int currentPageNum;
 				// Entries on the current page come from the total count and the page size of 6.
-				// CheckCurrentPage then returns the page count and the tip text, and the page
+				// CheckCurrentPage then returns the page, the page count and the tip text, and the page
 				// arrows are shown only when there is more than one page.
 				int itemNum = MyMonoTools.GetCurrentPageItemNum (_currentPageNum, PRE_PAGE_NUM_MAX, Rmscount);
 				string tipStr;			
 				MyMonoTools.CheckCurrentPage (PRE_PAGE_NUM_MAX, _currentPageNum, Rmscount, itemNum
-				, out currentPageNum, out itemNumMax, out tipStr);
+				, out _currentPageNum, out itemNumMax, out tipStr);
 				PAGE_NUM_MAX = itemNumMax;
 				if (PAGE_NUM_MAX > 1) {
 						pageParent.SetActive (true);

@@ -25,6 +25,7 @@ public class UIStateSelect : MonoBehaviour
     {
         // Every screen starts in handheld-controller mode.
         ChangeState(ControlState.HAND);
+        ButtonAddListener();
     }
 
 

@@ -136,6 +136,10 @@ public class VideoCtrl : MonoBehaviour {
     /// </summary>
     void OnVideoEnd()
     {
+        if (mOnVideoEnd != null)
+        {
+            mOnVideoEnd();
+        }
         Debug.Log("OnVideoEnd");
     }
 

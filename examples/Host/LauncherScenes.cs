@@ -233,9 +233,11 @@ namespace Examples
             Transform movie = Make("Movie", d).transform;
             GameObject screen = Make("MovieScreen", movie, typeof(MediaPlayerCtrl));
             VideoCtrl video = screen.AddComponent<VideoCtrl>();
+            GameObject sliderBackground = Make("SliderBackground", movie);
+            sliderBackground.SetActive(false);
             GameObject[] s = new[] { "IMAX", "3DLeft", "3DRight", "360IMAX", "360VRLeft", "360VRRight" }.Select(n => Make(n, screen.transform, typeof(MeshRenderer))).ToArray();
             Set(video, "mScreenCtrl", Set(screen.AddComponent<ScreenCtrl>(), "ScreenIMAX", s[0], "Screen3DLeft", s[1], "Screen3DRight", s[2], "Screen360IMAX", s[3],
-                "Screen360VRLeft", s[4], "Screen360VRRight", s[5], "Sliderbackground", Make("SliderBackground", movie)));
+                "Screen360VRLeft", s[4], "Screen360VRRight", s[5], "Sliderbackground", sliderBackground));
 
             Transform panelRoot = Make("VideoCtrlPanel", movie).transform;
             VideoCtrlPanel panel = panelRoot.gameObject.AddComponent<VideoCtrlPanel>();
@@ -262,7 +264,10 @@ namespace Examples
             Transform net = Make("NetTip", movie).transform;
             CheckInternet check = net.gameObject.AddComponent<CheckInternet>();
             check.loadingIcon = Make("Spinner", net);
-            Set(check, "internettext", Text("Text", net).gameObject);
+            check.loadingIcon.SetActive(false);
+            GameObject netText = Text("Text", net).gameObject;
+            netText.SetActive(false);
+            Set(check, "internettext", netText);
 
             Transform flags = Make("Flags", d).transform;
             Set(desktop, "m_Home", menu, "m_VideoMenu", videoMenu, "m_AppMenu", appMenu, "m_AppScreen", appScreen, "m_Movie", movie.gameObject, "m_VideoCtrl", video,

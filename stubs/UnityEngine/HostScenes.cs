@@ -152,7 +152,7 @@ namespace StandIn
             return asset != null && type.IsInstanceOfType(asset) ? asset : null;
         }
 
-        /// <summary>An asset from file bytes: an image gives a Texture2D (or a Sprite when asked), anything else a TextAsset.</summary>
+        /// <summary>An asset from file bytes: an image gives a Texture2D (or a Sprite when asked), a .mat a blank Material, anything else a TextAsset.</summary>
         public static Object AssetFromBytes(string name, string extension, byte[] bytes, Type type)
         {
             string ext = extension.ToLowerInvariant();
@@ -163,6 +163,7 @@ namespace StandIn
                 if (type == typeof(Sprite)) return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 return tex;
             }
+            if (ext == ".mat") return new Material((Shader)null) { name = name };
             return new TextAsset(bytes) { name = name };
         }
 

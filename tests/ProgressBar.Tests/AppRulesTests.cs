@@ -155,12 +155,15 @@ namespace ProgressBar.Tests
             select._stateCamera = new GameObject("camera").AddComponent<Camera>();
             select.hand_obj = new GameObject("hand");
             select.head_obj = new GameObject("head");
+            select.hand_head_flag = new GameObject("hand_head");
+            select.head_hand_flag = new GameObject("head_hand");
+            select.hand_back_button = select.head_back_button = new GameObject("back");
             Host.Wait(0.1f);
             Assert.Equal(ControlState.HAND, select._state);
             Assert.True(select.hand_obj.activeSelf && !select.head_obj.activeSelf && !GvrViewer.Instance.VRModeEnabled);
-            select.ChangeToHead();
+            Host.Command("click hand_head");
             Assert.True(select.head_obj.activeSelf && GvrViewer.Instance.VRModeEnabled);
-            select.AppExit();
+            Host.Command("click back");
             Assert.Contains("closeUnity: ", Host.LogLines);
 
             Transform parent = new GameObject("items").transform;

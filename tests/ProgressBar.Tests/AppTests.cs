@@ -97,9 +97,13 @@ namespace ProgressBar.Tests
         public void V3_BrandListPagesRaisesAHoveredTileAndLoadsTheClickedCategory()
         {
             int hits = StartApp();
+            Host.Command("click " + Menu + "UITopMenu/Top1");
+            Host.Command("click " + Menu + "UITopMenu/Top0");
+            Host.Wait(0.5f);
             Host.Command("click " + Brands + "page/right");
             Host.Wait(0.5f);
             Assert.Equal("2/2", TextAt(Brands + "page/num"));
+            Assert.DoesNotContain("已经到最后一页！", Host.LogLines);
             Assert.Equal("18", Image(Brands + "Brand1"));
             Assert.Equal(0, At(Brands + "Brand2").GetComponent<InteractiveGo>().GetInteractRow().click_able);
             Host.Command("click " + Brands + "page/left");
@@ -169,13 +173,16 @@ namespace ProgressBar.Tests
             Host.Command("enter " + Favs + "Fav0");
             Host.Command("click " + Favs + "Fav0/offset/del");
             Assert.True(On(Favs + "Fav0") && !On(Favs + "Fav1"));
-            Host.Command("click " + Favs + "page/left");
+            Host.Command("exit " + Favs + "Fav0");
+            Host.Command("enter " + Favs + "Fav0");
+            Host.Command("click " + Favs + "Fav0/offset/del");
+            Assert.True(On(Favs + "Fav5"));
             Host.Command("enter " + Favs + "Fav5");
             Host.Command("click " + Favs + "Fav5/offset/play");
             Assert.True(Host.WaitUntil(() => Shown("Screen3DLeft") == "102001", 5));
 
             StartApp();
-            Assert.Equal(7, FavoriteRmsManager.Instance.GetRmsFavoriteInfos().rmsdata.Count);
+            Assert.Equal(6, FavoriteRmsManager.Instance.GetRmsFavoriteInfos().rmsdata.Count);
         }
 
         [Fact]
@@ -234,6 +241,8 @@ namespace ProgressBar.Tests
             Assert.False(On(Down));
 
             Host.Command("enter " + Player + "normal/down_box");
+            Host.Command("enter " + Down + "lock");
+            Assert.Equal("UIOrderNear", At(Down + "lock").GetComponent<Image>().material?.name);
             Host.Command("click " + Down + "lock");
             Host.Wait(0.1f);
             Transform head = At("Cardboard/GvrMain/Head").transform;

@@ -149,7 +149,7 @@ namespace ProgressBar.Tests
             Host.Wait(0.5f);
             Assert.True(At("Desktops/Desktop1").activeSelf);
             Assert.False(At("Desktops/Desktop1/MainMenu/MainButtons").activeSelf);
-            Click(D0 + "MainMenu/SwipeRight");
+            Click(D0 + "MainMenu/SwipeLeft");
             Assert.Equal(new Vector3(-2.5f, 0, 2), At("Desktops/Desktop0").transform.localPosition);
             Assert.Equal(new Vector3(0, 0, 3), At("Desktops/Desktop1").transform.localPosition);
             Click("Desktops/Desktop1/MainMenu/SubButtons/CloseDesktop");
@@ -191,7 +191,7 @@ namespace ProgressBar.Tests
             Assert.True(At(D0 + "Movie/MovieScreen/3DLeft").activeSelf);
             Assert.False(At(D0 + "Movie/MovieScreen/IMAX").activeSelf);
             Click(Panel + "Back");
-            Assert.True(At(D0 + "MainMenu").activeSelf);
+            Assert.True(At(D0 + "MainMenu").activeSelf && At(D0 + "Flags/Home").activeSelf);
 
             Click(D0 + "MainMenu/Movies");
             Click(Menu + "Back");
@@ -207,6 +207,7 @@ namespace ProgressBar.Tests
             VideoCtrl video = At(D0 + "Movie/MovieScreen").GetComponent<VideoCtrl>();
             Assert.True(Host.WaitUntil(() => video.IsPlaying, 10));
             Host.Wait(1.1f);
+            Assert.False(At(D0 + "Movie/SliderBackground").activeSelf || At(D0 + "Movie/NetTip/Spinner").activeSelf);
             Assert.Equal("0:20", TextAt(Panel + "TotalTime"));
             Assert.Equal("0:1", TextAt(Panel + "PlayTime"));
 
@@ -240,6 +241,7 @@ namespace ProgressBar.Tests
             Assert.False(At(Panel.TrimEnd('/')).activeSelf);
             Host.Command("exit " + D0 + "Movie/MovieScreen/IMAX");
             Assert.True(At(Panel.TrimEnd('/')).activeSelf);
+            Assert.True(Host.WaitUntil(() => Host.LogLines.Contains("mOnVideoEnd"), 10));
 
             Click(Panel + "MaxMin");
             Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), At("Desktops/Desktop0").transform.localScale);

@@ -57,7 +57,10 @@ namespace weltaRex.Tests
         public void W2_SkipFiresTheSkipTrackerWithThePlayedTimeAndActivatesTheScene()
         {
             int hits = Start("loading");
+            var controller = new GameController();
+            At("LoadingController").GetComponent<LoadingController>().AddSkipADController(controller);
             Assert.True(Host.WaitUntil(() => At("VideoScreenCanvas/SkipADButton").activeInHierarchy, 10));
+            Assert.True(controller.active);
             Host.Command("click VideoScreenCanvas/SkipADButton");
             Host.Wait(0.2f);
             Assert.True(ActiveScene("FirstScene"));
@@ -67,18 +70,19 @@ namespace weltaRex.Tests
             Assert.DoesNotContain(HitsSince(hits), h => h.Contains("ad1/completed"));
         }
 
-        class StartController : IStartGameController
+        class GameController : IStartGameController, ISkipADController
         {
             public bool active;
             public void SetActive(bool isActive) { active = isActive; }
             public void OnStartGame() { }
+            public void OnSkipAD() { }
         }
 
         [Fact]
         public void W2_StartButtonActivatesTheLoadedSceneAndRegisteredControllersAreEnabledFirst()
         {
             Start("loading");
-            var controller = new StartController();
+            var controller = new GameController();
             At("LoadingController").GetComponent<LoadingController>().AddStartGameController(controller);
             Assert.True(Host.WaitUntil(() => At("GameLoadingCanvas/StartButton").activeInHierarchy, 10));
             Assert.True(controller.active);

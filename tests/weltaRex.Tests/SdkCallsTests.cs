@@ -19,7 +19,9 @@ namespace weltaRex.Tests
             Start("NextScene");
             VideoTexture360 video = Add<VideoTexture360>("Sphere", null);
             video.associatedMeshRenders = new[] { video.gameObject.AddComponent<MeshRenderer>() };
-            video.videoURL = "http://cdn.adserver.example/video/ad4.mp4";
+            Host.Wait(0.1f);
+            Assert.False(video.IsVideoReady());
+            video.LoadVideo("http://cdn.adserver.example/video/ad4.mp4");
             Assert.True(Host.WaitUntil(video.IsVideoStart, 5));
             Assert.True(video.IsVideoReady());
             Assert.Equal((12000L, 1920, 960), (video.GetVideoLength(), video.GetVideoWidth(), video.GetVideoHeight()));
