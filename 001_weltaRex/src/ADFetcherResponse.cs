@@ -24,15 +24,8 @@ namespace weltaRex
             return javaObject.Call<int>("getADCount");
         }
 
-        /// <summary>
-        /// Null when the index is outside the fetched ads.
-        /// </summary>
         public AD GetAD(int index)
         {
-            if (index < 0 || index >= GetADCount())
-            {
-                return null;
-            }
             return AD.CreateInstance(javaObject.Call<AndroidJavaObject>("getAD", index));
         }
     }

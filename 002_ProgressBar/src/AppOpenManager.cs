@@ -59,14 +59,6 @@ public class AppOpenManager
         {
             return null;
         }
-        try
-        {
-            return JsonMapper.ToObject<OpenInfo>(json);
-        }
-        catch (JsonException e)
-        {
-            Debug.LogError("AppOpenManager 启动参数错误:" + e.Message);
-            return null;
-        }
+        return JsonMapper.ToObject<OpenInfo>(json);
     }
 }

@@ -74,10 +74,6 @@ public class FavoriteRmsManager
     public void AddItemToFavorite(VideoInfo info)
     {
         RMSFavoriteInfos infos = GetRmsFavoriteInfos();
-        if (infos.rmsdata.Exists(item => item.id == info.id))
-        {
-            return;
-        }
         infos.rmsdata.Add(info);
         Save(infos);
     }

@@ -841,7 +841,8 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
         while (true)
         {
             // This loop runs once a second for as long as the object lives. It is started in the
-            // first-frame callback of each video, after StopAllCoroutines in ShowVideo.
+            // first-frame callback of each video, after StopAllCoroutines on the control in
+            // ShowVideo.
             SetTimeInfo("start");
             SetProgressBar((float)_currentVideoCtrl.PlayTime / (float)_currentVideoCtrl.MaxTime);
             Debug.Log("当前播放时间：" + _currentVideoCtrl.PlayTime);
@@ -903,13 +904,13 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
         if (_currentVideoCtrl != null)
         {
             // Everything from here to the request needs an existing control. The running video is
-            // closed and its time loop stopped before the new request goes out.
+            // closed and its coroutines stopped before the new request goes out.
             _currentVideoCtrl.InitScreenTexture();
             _goodTip.SetActive(true);
             if (_currentVideoCtrl.IsPlaying)
             {
                 _currentVideoCtrl.Close();
-                StopAllCoroutines();
+                _currentVideoCtrl.StopAllCoroutines();
             }
 
             // The close callback is replaced so the previous video's end is only logged.
@@ -936,7 +937,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
             StartCoroutine(UpdateTimeProcess());
             _goodTip.SetActive(false);
 
-            // The hand-play panel opens only in NORMAL control state and only if it is not already
+            // The hand-play panel opens only in HAND control state and only if it is not already
             // showing.
             if (StateManager.GetInstance().GetCurrentControlState() == ControlState.HAND)
             {

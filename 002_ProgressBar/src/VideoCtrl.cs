@@ -263,8 +263,6 @@ public class VideoCtrl : MonoBehaviour {
         catch (Exception)
         {
         }
-        IsPlaying = false;
-        IsReady = false;
         if (OnCloseCallback != null)
         {
             OnCloseCallback(movieurl, PlayedTime);

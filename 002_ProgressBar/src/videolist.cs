@@ -177,7 +177,7 @@ public class videolist : MonoBehaviour {
 
             file = Localfiles[i];
             // Cuts the path after its last separator, leaving the file name.
-            lastFilenameIndex = file.LastIndexOf(Path.DirectorySeparatorChar) + 1;
+            lastFilenameIndex = file.LastIndexOf('/') + 1;
             string Allfiles = file.Substring(lastFilenameIndex);
             print("Debug Log  PlayLocalVideo filename=" + Allfiles);
             print("Debug Log localFilename=" + localFilename);
@@ -206,7 +206,7 @@ public class videolist : MonoBehaviour {
         for (int i = startPosition; i < endPosition; i++)
         {
             file = Localfiles[i];
-            int lastFilenameIndex = file.LastIndexOf(Path.DirectorySeparatorChar) + 1;
+            int lastFilenameIndex = file.LastIndexOf('/') + 1;
             string filename = file.Substring(lastFilenameIndex);
             textList[(i - startPosition)].SetActive(true);
             textList[(i - startPosition)].GetComponent<Image>().sprite = pic;

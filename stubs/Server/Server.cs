@@ -128,7 +128,7 @@ namespace StubServer
             rs.Close();
         }
 
-        // Content API (protocol.md section 2): code 2000 ok, 4000 bad request, 4004 not found.
+        // Content API: code 2000 ok, 4000 bad request, 4004 not found.
         JsonNode Content(string name, NameValueCollection a)
         {
             switch (name)
@@ -263,7 +263,7 @@ namespace StubServer
 
         void AddFile(JsonNode url, string file) { files[url.ToString().Substring(7)] = file; }
 
-        /// <summary>The partner SDK's play URL (protocol.md section 3).</summary>
+        /// <summary>The partner SDK's play URL.</summary>
         static JsonNode Stream(JsonNode p) { return "http://stream.uppl.example/vod/" + p["mid"] + "/" + p["sid"] + "/" + p["fid"] + ".mp4?mtype=" + p["mtype"]; }
 
         static string TypeOf(string file)

@@ -89,7 +89,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { Invoke(type, null, methodName, args, true); }
         public T CallStatic<T>(string methodName, params object[] args) => Wrap<T>(Invoke(type, null, methodName, args, true));
 
-        public T Get<T>(string fieldName) => Wrap<T>(Field(fieldName, false));
         public T GetStatic<T>(string fieldName) => Wrap<T>(Field(fieldName, true));
 
         object Field(string fieldName, bool isStatic)

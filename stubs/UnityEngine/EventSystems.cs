@@ -28,8 +28,6 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem != null ? eventSystem.currentInputModule : null; }
         public BaseInputModule currentInputModule { get; }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public struct RaycastResult
@@ -42,7 +40,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public GameObject pointerEnter { get; set; }
         public Camera enterEventCamera { get; set; }
@@ -51,18 +48,10 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public int clickCount { get; set; } = 1;
         public float clickTime { get; set; }
-        public InputButton button { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
     }
 
-    public class BaseInputModule : UIBehaviour
-    {
-        protected EventSystem eventSystem => EventSystem.current;
-        public virtual void Process() { }
-    }
+    public class BaseInputModule : UIBehaviour { }
 
     public class EventSystem : UIBehaviour
     {
@@ -73,7 +62,6 @@ namespace UnityEngine.EventSystems
             set { currentSystem = value; }
         }
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
-        public GameObject currentSelectedGameObject { get; private set; }
 
         void OnEnable() { if (currentSystem == null) currentSystem = this; }
         void OnDisable() { if (currentSystem == this) currentSystem = null; }

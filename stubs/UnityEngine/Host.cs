@@ -27,7 +27,6 @@ namespace StandIn
         public static bool Paced;
         public static bool QuitRequested { get; private set; }
         public static readonly List<string> LogLines = new List<string>();
-        public static event Action<string> Logged;
         /// <summary>Head orientation set by `look` (pitch, yaw); the camera and VR stand-ins follow it.</summary>
         public static Quaternion Head = Quaternion.identity;
 
@@ -126,8 +125,6 @@ namespace StandIn
             foreach (GameObject r in roots.ToArray())
                 foreach (GameObject g in Subtree(r)) yield return g;
         }
-
-        public static IReadOnlyList<GameObject> Roots => roots;
 
         static IEnumerable<GameObject> Subtree(GameObject go)
         {
@@ -296,7 +293,7 @@ namespace StandIn
             {
                 object result = m.Invoke(m.IsStatic ? null : mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
                 if (result is IEnumerator routine && (name == "Start" || name == "Awake" || name == "OnEnable"))
-                    StartCoroutine(mb, routine, name);
+                    StartCoroutine(mb, routine);
                 return result;
             }
             catch (TargetInvocationException e)
@@ -318,7 +315,7 @@ namespace StandIn
         static readonly object NextFrame = new object();
         static readonly object EndOfFrame = new object();
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.destroyed || !owner.gameObject.activeInHierarchy)
@@ -326,7 +323,7 @@ namespace StandIn
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -399,11 +396,8 @@ namespace StandIn
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
+            invokes.RemoveAll(i => i.owner == (object)owner && i.method == method);
         }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
 
         static void RunInvokes()
         {
@@ -500,7 +494,6 @@ namespace StandIn
         {
             lock (LogLines) LogLines.Add(line);
             Console.WriteLine(line);
-            Logged?.Invoke(line);
         }
     }
 }

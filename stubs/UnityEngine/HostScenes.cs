@@ -52,10 +52,7 @@ namespace StandIn
         public static bool HasScene(string name) => scenes.ContainsKey(name);
 
         internal static string SceneName(int index) => scenes.Values.FirstOrDefault(s => s.index == index)?.name ?? ("#" + index);
-        internal static int SceneIndex(string name) => name != null && scenes.TryGetValue(name, out var s) ? s.index : -1;
         internal static bool IsSceneLoaded(string name) => name != null && loadedScenes.Contains(name);
-        internal static int LoadedSceneCount => loadedScenes.Count;
-        internal static GameObject[] SceneRoots(string name) => roots.Where(r => r.sceneName == name).ToArray();
 
         /// <summary>Opens the first scene at once, as the player does at launch.</summary>
         public static void LoadScene(string name)
@@ -169,7 +166,7 @@ namespace StandIn
 
         // ---------------------------------------------------------------- Instantiate
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, (Vector3 pos, Quaternion rot)? pose)
+        internal static Object Clone(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -181,8 +178,6 @@ namespace StandIn
                 copy = CloneTree(src, map);
                 foreach (var pair in map.ToArray()) if (pair.Value is Component c) RemapFields(c, map, 0);
                 copy.name = src.name + "(Clone)";
-                if (parent != null) copy.transform.SetParent(parent, worldStays);
-                if (pose.HasValue) { copy.transform.position = pose.Value.pos; copy.transform.rotation = pose.Value.rot; }
             }
             return original is GameObject ? copy : map[original];
         }

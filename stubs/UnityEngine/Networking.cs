@@ -30,11 +30,9 @@ namespace UnityEngine
         string errorText;
         Texture2D tex;
         public string url { get; }
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -70,7 +68,6 @@ namespace UnityEngine
             using (HttpResponseMessage response = await Host.Http.SendAsync(request))
             {
                 data = await response.Content.ReadAsByteArrayAsync();
-                responseHeaders = response.Headers.Concat(response.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(",", h.Value));
                 if (!response.IsSuccessStatusCode) errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
         }
@@ -84,7 +81,6 @@ namespace UnityEngine
 
         public override bool keepWaiting => !done;
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
         public string error => done ? errorText : null;
         public byte[] bytes => done ? data ?? new byte[0] : new byte[0];
         public int size => bytes.Length;

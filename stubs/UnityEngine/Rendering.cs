@@ -35,7 +35,6 @@ namespace UnityEngine
             width = 8; height = 8;
             return false;
         }
-        public bool LoadImage(byte[] data, bool markNonReadable) => LoadImage(data);
 
         public static bool TryReadImageSize(byte[] d, out int w, out int h)
         {
@@ -66,34 +65,22 @@ namespace UnityEngine
             }
             return false;
         }
-
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
 
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public bool Create() => true;
-        public void Release() { }
-        public static RenderTexture active { get; set; }
-    }
+    public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
         public Rect rect { get; internal set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
 
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         public TextAsset(byte[] bytes) { data = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(data);
-        public byte[] bytes => data;
     }
 
     public class Shader : Object
@@ -115,7 +102,6 @@ namespace UnityEngine
         T Get<T>(string key, T fallback) => props.TryGetValue(key, out object v) && v is T t ? t : fallback;
         public void SetFloat(string key, float v) { props[key] = v; }
         public float GetFloat(string key) => Get(key, 0f);
-        public void SetInt(string key, int v) { props[key] = v; }
         public void SetColor(string key, Color v) { props[key] = v; }
         public Color GetColor(string key) => Get(key, Color.white);
         public void SetTexture(string key, Texture v) { props[key] = v; }
@@ -129,7 +115,6 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
-        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
     }
 
     public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
@@ -139,9 +124,6 @@ namespace UnityEngine
         public bool enabled = true;
         Material mat;
         public Material material { get { return mat ?? (mat = new Material((Shader)null) { name = "Default-Material" }); } set { mat = value; } }
-        public Material[] materials { get { return new[] { material }; } set { mat = value != null && value.Length > 0 ? value[0] : null; } }
-        public int sortingOrder { get; set; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -149,7 +131,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float depth;
         public Rect rect = new Rect(0, 0, 1, 1);
         public float aspect => (float)Screen.width / Screen.height;
 
@@ -177,7 +158,6 @@ namespace UnityEngine
     {
         public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
         public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
     }
 
@@ -188,45 +168,28 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public void StopPlayback() { playingState = null; }
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed { get; set; } = 1f;
         public string playingState { get; private set; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void ResetTrigger(string name) { parameters[name] = false; }
         public void Play(string stateName) { playingState = stateName; }
-        public void Play(string stateName, int layer) { playingState = stateName; }
         /// <summary>For the host's dump: "name=value" of each parameter set.</summary>
         public string parametersText => string.Join(" ", parameters.Select(kv => kv.Key + "=" + kv.Value));
     }
 
-    public class AnimationClip : Object { public float length = 1f; }
-
     public class Animation : Behaviour
     {
-        public AnimationClip clip;
         public string playing { get; private set; }
-        public bool Play() { playing = clip != null ? clip.name : "default"; return true; }
         public bool Play(string name) { playing = name; return true; }
-        public void Stop() { playing = null; }
-        public void Stop(string name) { if (playing == name) playing = null; }
-        public bool isPlaying => playing != null;
-        public bool IsPlaying(string name) => playing == name;
     }
 
     public class Collider : Component { public bool enabled = true; public bool isTrigger; }
     public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
         public bool freezeRotation;
     }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {

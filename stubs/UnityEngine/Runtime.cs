@@ -35,41 +35,32 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static Vector3 acceleration { get; set; }
-        public static Vector3 mousePosition { get; set; }
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
 
         /// <summary>Host: the key is down for the next frame, then up.</summary>
-        public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
+        public static void PressKey(KeyCode key) { down.Add(key); }
 
-        internal static void EndFrame()
-        {
-            up.Clear();
-            foreach (KeyCode k in down) { held.Remove(k); up.Add(k); }
-            down.Clear();
-        }
-        internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); axes.Clear(); acceleration = Vector3.zero; mousePosition = Vector3.zero; }
+        internal static void EndFrame() { down.Clear(); }
+        internal static void Reset() { down.Clear(); axes.Clear(); acceleration = Vector3.zero; }
     }
 
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
     public enum UserAuthorization { WebCam = 1, Microphone = 2 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { English = 10, ChineseSimplified = 40 }
 
     public static class Application
     {
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static bool isPlaying => true;
-        public static string productName { get; set; } = Env("STANDIN_PRODUCT_NAME") ?? "App";
+        public static string productName { get; set; } = "App";
         public static string dataPath { get; set; }
         public static string persistentDataPath { get; set; }
         public static string streamingAssetsPath { get; set; }
@@ -117,11 +108,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Log(Str(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Host.Log("Warning: " + Str(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Host.Log("Error: " + Str(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Host.Log("Exception: " + exception); }
         static string Str(object o) => o == null ? "Null" : o.ToString();
     }
@@ -151,10 +139,8 @@ namespace UnityEngine
 
         static void Set(string key, string value) { values[key] = value; Save(); }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out string v) ? v : defaultValue;
         public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
     }

@@ -1,7 +1,6 @@
 // Stand-in of UnityEngine.SceneManagement: scenes are builders registered by the host (by name and
 // build index); an asynchronous load reports progress up to 0.9 and waits there for
 // allowSceneActivation, as Unity does.
-using System;
 using StandIn;
 
 namespace UnityEngine.SceneManagement
@@ -12,7 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public int buildIndex => Host.SceneIndex(name);
     }
 
     public static class SceneManager
@@ -28,8 +26,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) { LoadScene(Host.SceneName(sceneBuildIndex)); }
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Host.BeginSceneLoad(sceneName, mode, false);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(Host.SceneName(sceneBuildIndex));
         public static bool UnloadScene(string sceneName) => Host.UnloadScene(sceneName);
-        public static bool UnloadScene(Scene scene) => Host.UnloadScene(scene.name);
     }
 }

@@ -13,11 +13,9 @@ namespace UnityEngine
         public static WebCamDevice[] devices => new[] { new WebCamDevice { name = "Camera 0", isFrontFacing = false } };
         public float requestedFPS { get; set; }
         public bool isPlaying { get; private set; }
-        public string deviceName { get; }
 
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
-            this.deviceName = deviceName;
             name = deviceName;
             width = requestedWidth;
             height = requestedHeight;
@@ -26,6 +24,5 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 }

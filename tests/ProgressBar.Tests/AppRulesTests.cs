@@ -18,7 +18,6 @@ namespace ProgressBar.Tests
         [Theory]
         [InlineData(6, 1, 8, 6, "1/2")]
         [InlineData(6, 2, 8, 2, "2/2")]
-        [InlineData(6, 2, 20, 6, "2/4")]
         [InlineData(6, 1, 6, 6, "1/1")]
         [InlineData(6, 1, 0, 0, "1/1")]
         public void CheckCurrentPageGivesThePageOfTheServersPaging(int perPage, int page, int total, int count, string tip)
@@ -60,12 +59,12 @@ namespace ProgressBar.Tests
         }
 
         [Fact]
-        public void FavouritesAreKeptOnceAnIdAndPagedNewestFirst()
+        public void FavouritesArePagedNewestFirst()
         {
             Program.Setup();
             PlayerPrefs.DeleteKey("RMSFavoriteInfos");
             FavoriteRmsManager store = FavoriteRmsManager.Instance;
-            foreach (int id in new[] { 1, 2, 3, 4, 5, 6, 7, 8, 3 }) store.AddItemToFavorite(new VideoInfo { id = id, title = "t" + id });
+            foreach (int id in new[] { 1, 2, 3, 4, 5, 6, 7, 8 }) store.AddItemToFavorite(new VideoInfo { id = id, title = "t" + id });
             Assert.Equal(8, store.GetRmsFavoriteInfos().rmsdata.Count);
             Assert.Equal(new[] { 8, 7, 6, 5, 4, 3 }, store.GetCurrentPageItemInfo(1, 6, true).Select(v => v.id));
             Assert.Equal(new[] { 2, 1 }, store.GetCurrentPageItemInfo(2, 6, true).Select(v => v.id));

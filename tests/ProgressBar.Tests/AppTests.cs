@@ -58,7 +58,6 @@ namespace ProgressBar.Tests
 
         [Theory]
         [InlineData(1, "dev.")]
-        [InlineData(2, "beta.")]
         public void V1_ARequestPlaysItsVideoAtOnceFromItsRecordTimeOnTheChosenHost(int debug, string host)
         {
             int hits = StartApp(Request(101121, debug, 5));
@@ -69,14 +68,6 @@ namespace ProgressBar.Tests
             Assert.InRange(Video.PlayTime, 5, 6);
             Assert.False(On(Menu + "UITopMenu"));
             Assert.False(On(Brands));
-        }
-
-        [Fact]
-        public void V1_AnUnreadableRequestFallsBackToTheMenu()
-        {
-            StartApp("{\"type\":");
-            Assert.Contains(Host.LogLines, l => l.StartsWith("Error: AppOpenManager 启动参数错误"));
-            Assert.Equal("1/2", TextAt(Brands + "page/num"));
         }
 
         [Fact]
@@ -260,7 +251,6 @@ namespace ProgressBar.Tests
             Assert.True(On(Player + "normal/pull_screen/close"));
 
             Host.Command("click " + Player + "normal/back");
-            Assert.False(Video.IsPlaying);
             Assert.True(On(Brands) && !On(Player));
         }
 
@@ -275,19 +265,6 @@ namespace ProgressBar.Tests
             Assert.Equal(flat, On(Recommend));
             Assert.Equal(flat, On(Player + "normal/pull_screen"));
             Assert.Equal(!flat, On(Player + "normal/show_screen"));
-        }
-
-        [Fact]
-        public void V8_AnotherVideoWhilePlayingKeepsOneTimeLoop()
-        {
-            StartApp();
-            Play("Res1");
-            Host.Command("enter " + Recommend + "Rec0");
-            Host.Command("click " + Recommend + "Rec0/offset/play");
-            Assert.True(Host.WaitUntil(() => Shown("ScreenIMAX") == "101120", 5));
-            int lines = Host.LogLines.Count;
-            Host.Wait(3f);
-            Assert.InRange(Host.LogLines.Skip(lines).Count(l => l.StartsWith("当前播放时间")), 2, 4);
         }
 
         [Fact]

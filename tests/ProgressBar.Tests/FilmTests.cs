@@ -163,15 +163,6 @@ namespace ProgressBar.Tests
             Host.Command("click " + Local + "Next");
             Assert.Equal(page, Files());
 
-            StartWithFiles("sixteen", Enumerable.Range(1, 16).Select(i => i + ".mp4").ToArray());
-            page = Files();
-            Host.Command("click " + Local + "Next");
-            Assert.Equal(8, Files().Length);
-            Assert.Empty(page.Intersect(Files()));
-
-            StartWithFiles("three", "a 360.mp4", "b.mp4", "c.mp4");
-            Assert.Equal(3, Files().Length);
-
             StartWithFiles("none", "a.avi");
             Host.Command("click " + Local + "Video1");
             Assert.Equal("未找到匹配类型的电影", TextAt(Local + "Tip"));

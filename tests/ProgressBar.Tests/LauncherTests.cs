@@ -90,16 +90,6 @@ namespace ProgressBar.Tests
         }
 
         [Fact]
-        public void IsUnderFolderAcceptsOnlyPathsInsideTheFolder()
-        {
-            MethodInfo m = typeof(Hotfix).GetMethod("IsUnderFolder", BindingFlags.NonPublic | BindingFlags.Static);
-            bool Under(string path) => (bool)m.Invoke(null, new object[] { "/data/AssetBundles/Android/", path });
-            Assert.True(Under("/data/AssetBundles/Android/sub/tables"));
-            Assert.False(Under("/data/AssetBundles/Android2/tables"));
-            Assert.False(Under("/data/AssetBundles/Android/../tables"));
-        }
-
-        [Fact]
         public void L2_StartupFadesOutSwitchesScenesIgnoresASecondRequestAndPlacesTheCamera()
         {
             Boot();

@@ -33,8 +33,6 @@ namespace AssetBundles
             this.bundle = bundle; this.asset = asset; this.type = type;
         }
 
-        public T GetAsset<T>() where T : UnityEngine.Object => loaded as T;
-
         public override bool IsDone()
         {
             if (done) return true;

@@ -38,7 +38,7 @@ namespace BestHTTP
                 {
                     var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
                     using (HttpResponseMessage r = await Host.Http.SendAsync(message))
-                        response = new HTTPResponse((int)r.StatusCode, r.ReasonPhrase, await r.Content.ReadAsByteArrayAsync());
+                        response = new HTTPResponse(await r.Content.ReadAsByteArrayAsync());
                 }
                 catch (Exception) { }
                 Host.Post(() => Callback?.Invoke(this, response));
@@ -50,10 +50,8 @@ namespace BestHTTP
 
     public class HTTPResponse
     {
-        internal HTTPResponse(int statusCode, string message, byte[] data) { StatusCode = statusCode; Message = message; Data = data; }
+        internal HTTPResponse(byte[] data) { Data = data; }
 
-        public int StatusCode { get; }
-        public string Message { get; }
         public byte[] Data { get; }
 
         public string DataAsText

@@ -44,7 +44,6 @@ public class MediaPlayerCtrl : MonoBehaviour
     [NonSerialized] MediaDecoder.State seen = MediaDecoder.State.Idle;
     [NonSerialized] bool firstFrame;
     [NonSerialized] Texture2D videoTexture;
-    [NonSerialized] float volume = 1f, brightness = 1f;
 
     public bool IsCheckInternet { get; private set; }
 
@@ -76,8 +75,8 @@ public class MediaPlayerCtrl : MonoBehaviour
     public int GetDuration() => (int)decoder.DurationMs;
     public int GetSeekPosition() => (int)decoder.PositionMs;
     public void SeekTo(int iSeek) { decoder.SeekTo(iSeek); }
-    public void SetVolume(float fVolume) { volume = fVolume; }
-    public void SetBrightness(float fBrightness) { brightness = fBrightness; }
+    public void SetVolume(float fVolume) { }
+    public void SetBrightness(float fBrightness) { }
 
     void Update()
     {

@@ -13,8 +13,7 @@ using UnityEngine.EventSystems;
 
 public class Pose3D
 {
-    public Pose3D(Vector3 position, Quaternion orientation) { Position = position; Orientation = orientation; }
-    public Vector3 Position { get; }
+    public Pose3D(Quaternion orientation) { Orientation = orientation; }
     public Quaternion Orientation { get; }
 }
 
@@ -46,7 +45,7 @@ public class GvrViewer : MonoBehaviour
 
     public bool VRModeEnabled { get; set; } = true;
 
-    public Pose3D HeadPose => new Pose3D(Vector3.zero, recenter * Host.Head);
+    public Pose3D HeadPose => new Pose3D(recenter * Host.Head);
 
     /// <summary>The direction the head now faces (its yaw) becomes forward.</summary>
     public void Recenter() { recenter = Quaternion.Euler(0, -Host.Head.eulerAngles.y, 0); }

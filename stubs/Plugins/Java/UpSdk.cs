@@ -4,9 +4,7 @@ namespace com.uppl.sdk
 {
     public class UpSdk
     {
-        static object context;
-
-        public static void init(object ctx) { context = ctx; }
+        public static void init(object ctx) { }
 
         public static string getPlayUrl(string mid, string sid, string fid, string mtype)
         {

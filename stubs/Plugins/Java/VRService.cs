@@ -16,21 +16,19 @@ namespace com.dorteren.vr
 {
     public class VRService
     {
-        static object activity;
         static AndroidJavaProxy imeCallback;
         static string typed = "";
-        static int focusedDisplay = -1;
         /// <summary>Texts typed into each display, and the app started on each.</summary>
         public static readonly Dictionary<int, string> DisplayText = new Dictionary<int, string>();
         public static readonly Dictionary<int, string> DisplayApp = new Dictionary<int, string>();
-        public static int ImeWidth, ImeHeight, DrawCount;
+        public static int DrawCount;
 
         static VRService()
         {
-            Host.ResetHooks += () => { imeCallback = null; typed = ""; focusedDisplay = -1; DisplayText.Clear(); DisplayApp.Clear(); DrawCount = 0; };
+            Host.ResetHooks += () => { imeCallback = null; typed = ""; DisplayText.Clear(); DisplayApp.Clear(); DrawCount = 0; };
         }
 
-        public static void init(object context) { activity = context; }
+        public static void init(object context) { }
 
         public static void startApp(string packageName, int displayId)
         {
@@ -38,11 +36,11 @@ namespace com.dorteren.vr
             Debug.Log("startApp: " + packageName + " on display " + displayId);
         }
 
-        public static void startInputMethod(int textureId, int width, int height) { ImeWidth = width; ImeHeight = height; }
+        public static void startInputMethod(int textureId, int width, int height) { }
 
         public static void setIMECallback(AndroidJavaProxy callback) { imeCallback = callback; }
 
-        public static void backFocus(int displayId) { focusedDisplay = displayId; }
+        public static void backFocus(int displayId) { }
 
         /// <summary>Draws the keyboard into the texture (nothing to draw here).</summary>
         public static void drawInput() { DrawCount++; }

@@ -28,10 +28,6 @@ namespace U3D.Threading.Tasks
 
         internal const Sys.TaskContinuationOptions Sync = Sys.TaskContinuationOptions.ExecuteSynchronously;
 
-        public bool IsCompleted => inner.IsCompleted;
-        public bool IsFaulted => inner.IsFaulted;
-        public Exception Exception => inner.Exception;
-
         public static Task Run(Action action) => new Task(Work(() => { action(); return true; }));
 
         public static Task RunInMainThread(Action action)

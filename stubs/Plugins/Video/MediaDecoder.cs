@@ -24,7 +24,6 @@ namespace StandIn.Video
         public int Width { get; private set; }
         public int Height { get; private set; }
         public string ErrorText { get; private set; }
-        public bool Loop { get; set; }
 
         public State Current { get { Sync(); return state; } }
 
@@ -104,11 +103,7 @@ namespace StandIn.Video
             float now = Time.time;
             positionMs += (now - lastTime) * 1000.0;
             lastTime = now;
-            if (positionMs >= DurationMs)
-            {
-                if (Loop && DurationMs > 0) positionMs %= DurationMs;
-                else { positionMs = DurationMs; state = State.End; }
-            }
+            if (positionMs >= DurationMs) { positionMs = DurationMs; state = State.End; }
         }
 
         /// <summary>Duration in ms from the movie header, size from the first visual track header.</summary>
