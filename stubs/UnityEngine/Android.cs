@@ -89,15 +89,15 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { Invoke(type, null, methodName, args, true); }
         public T CallStatic<T>(string methodName, params object[] args) => Wrap<T>(Invoke(type, null, methodName, args, true));
 
-        public T GetStatic<T>(string fieldName) => Wrap<T>(Field(fieldName, true));
+        public T GetStatic<T>(string fieldName) => Wrap<T>(Field(fieldName));
 
-        object Field(string fieldName, bool isStatic)
+        object Field(string fieldName)
         {
-            var flags = BindingFlags.Public | BindingFlags.NonPublic | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+            var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
             FieldInfo f = type.GetField(fieldName, flags);
-            if (f != null) return f.GetValue(isStatic ? null : target);
+            if (f != null) return f.GetValue(null);
             PropertyInfo p = type.GetProperty(fieldName, flags);
-            if (p != null) return p.GetValue(isStatic ? null : target);
+            if (p != null) return p.GetValue(null);
             throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName + " in " + type.FullName);
         }
 
