@@ -26,16 +26,15 @@ namespace weltaRex {
         }
 
         /// <summary>
-        /// Stopping the monitor here keeps a pending look-down check from bringing the overlay back
-        /// after it has been ended.
+        /// Stopping every coroutine here keeps a pending look-down check, or a running show,
+        /// withdraw or fade-in that would start one, from bringing the overlay back after it has
+        /// been ended.
         /// </summary>
         public void HideAndEnd() {
             Hide();
 
-            if( monitorCoroutine != null ) {
-                StopCoroutine( monitorCoroutine );
-                monitorCoroutine = null;
-            }
+            StopAllCoroutines();
+            monitorCoroutine = null;
         }
 
         public void CompleteLoading() {

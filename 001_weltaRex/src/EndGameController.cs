@@ -282,9 +282,9 @@ namespace weltaRex {
         }
 
         /// <summary>
-        /// Passed to FetchEndGame as the count; the response still has to hold at least three ads.
+        /// Passed to FetchEndGame as the count: one ad for each of the three tiles.
         /// </summary>
-        private const int kAdCount = 1;
+        private const int kAdCount = 3;
 
         private WaitForSeconds checkInterval = new WaitForSeconds( 0.1f );
 

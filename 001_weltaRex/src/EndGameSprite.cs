@@ -122,11 +122,21 @@ namespace weltaRex {
             using( WWW www = new WWW( url ) ) {
                 yield return www;
 
+                // A download for an earlier ad that ends late is dropped.
+                if( url != ad.GetImage().GetURL() ) {
+                    yield break;
+                }
+
                 if( string.IsNullOrEmpty( www.error ) ) {
                     // The 1x1 size is a placeholder; LoadImageIntoTexture resizes to the image.
                     Texture2D texture = new Texture2D( 1, 1 );
                     www.LoadImageIntoTexture( texture );
 
+                    // The cover downloaded for an earlier ad is released.
+                    if( downloadedTexture != null ) {
+                        Destroy( downloadedTexture );
+                    }
+                    downloadedTexture = texture;
                     originalTextureOfRawImage = texture;
 
                     // If the video is showing (texture null), only the saved cover is replaced,
@@ -142,6 +152,7 @@ namespace weltaRex {
         }
 
         private Texture originalTextureOfRawImage;
+        private Texture downloadedTexture;
         private AD      ad;
     }
 }

@@ -173,9 +173,9 @@ namespace weltaRex
         {
             gameLoadingCanvas.StartUpdateLoadingStatus();
 
-            // Polled every 0.1 s. This never ends if LoadScene was given an empty name, since
-            // loadingOperation stays null.
-            while (false == IsLoadingCompleted())
+            // Polled every 0.1 s until loading is done and the fetch has answered. This never ends
+            // if LoadScene was given an empty name, since loadingOperation stays null.
+            while (false == IsLoadingCompleted() || (null == targetAD && false == isFetchADFailed))
             {
                 yield return checkInterval;
             }

@@ -49,6 +49,17 @@ namespace weltaRex.Tests
                 Assert.InRange(Time.time, 3f, 3.5f);
                 Assert.Contains(Host.LogLines, l => l.Contains("OnFetchCompleted() error:ADFETCHER_ERROR_TYPE_NOAD"));
                 Assert.DoesNotContain(HitsSince(hits), h => h.Contains("adserver"));
+
+                // The answer handed on only after loading is done (the controller drives the SDK from
+                // its Update): no start button meanwhile, and the failure then activates the scene.
+                Start("loading");
+                LoadingController loading = At("LoadingController").GetComponent<LoadingController>();
+                loading.enabled = false;
+                Host.Wait(4f);
+                Assert.False(At("GameLoadingCanvas/StartButton").activeSelf);
+                Assert.False(ActiveScene("FirstScene"));
+                loading.enabled = true;
+                Assert.True(Host.WaitUntil(() => ActiveScene("FirstScene"), 1));
             }
             finally { WeltaRexScenes.LoadingPositionId = "LOADING-VIDEO-01"; }
         }

@@ -1,9 +1,9 @@
 // Stand-in of the ad SDK's Java side (package com.weltarex.vrad), reached by part 001 through
 // AndroidJavaObject. It answers fetches from its ad definitions (ads.json beside it): a video
-// position gives its video ads, an end-game position all of its tiles; an unknown position gives
-// NOAD, no network NOINTERNET, a fetch before init or without a position ERRORPARAMETERS. Results go
-// to the listener proxy on a worker thread, as Java callbacks do. Trackers send their hits (with
-// the parameters set on them) to the tracker URLs of the definitions.
+// position gives its video ads, an end-game position its tiles, up to the count asked for; an
+// unknown position gives NOAD, no network NOINTERNET, a fetch before init or without a position
+// ERRORPARAMETERS. Results go to the listener proxy on a worker thread, as Java callbacks do.
+// Trackers send their hits (with the parameters set on them) to the tracker URLs of the definitions.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,7 @@ namespace com.weltarex.vrad
         public void deinit() { appId = null; }
 
         public void fetchVideo(string positionId, int count, AndroidJavaProxy listener) { Fetch(positionId, "video", count, listener); }
-        public void fetchEndGame(string positionId, int count, AndroidJavaProxy listener) { Fetch(positionId, "endgame", int.MaxValue, listener); }
+        public void fetchEndGame(string positionId, int count, AndroidJavaProxy listener) { Fetch(positionId, "endgame", count, listener); }
 
         void Fetch(string positionId, string type, int count, AndroidJavaProxy listener)
         {
