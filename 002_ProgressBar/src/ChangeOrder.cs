@@ -25,12 +25,18 @@ public class ChangeOrder : MonoBehaviour
 
 	public void Change() 
 	{
-		// A last sibling draws on top of its siblings in Unity UI, whatever m_ChangeOrderType is.
-		transform.SetAsLastSibling();
+		// A last sibling draws on top of its siblings in Unity UI; only ChildOrder reorders.
+		if(m_ChangeOrderType == ChangeOrderDef.ChildOrder)
+		{
+			transform.SetAsLastSibling();
+		}
 	}
 
 	public void Reset() 
 	{
-		transform.SetSiblingIndex(m_OrigSiblingIndex);
+		if(m_ChangeOrderType == ChangeOrderDef.ChildOrder)
+		{
+			transform.SetSiblingIndex(m_OrigSiblingIndex);
+		}
 	}
 }

@@ -46,8 +46,8 @@ public class DorterenCamera : MonoBehaviour
 			return;
 		}
 
-		//Get the status of on and off
-		enableDistortion = cameraController.enableDistortion;
+		//Get the status of on and off; with no distortion texture the picture is drawn plainly
+		enableDistortion = cameraController.enableDistortion && cameraController.distortionTexture != null;
 
 		//Get the distortion texture
 		if(enableDistortion){

@@ -116,6 +116,8 @@ public class InputScreen : MonoBehaviour
             base.transform.SetParent(EditText,false);
 
             CanvasGroup cGroup = m_PadRoot.GetComponent<CanvasGroup>();
+            // A fade-out still running would hide the pad when it completes.
+            cGroup.DOKill();
             cGroup.alpha = 0;
             cGroup.interactable = false;
             // Input stays blocked until the fade-in completes, so clicks cannot land on a

@@ -1,3 +1,4 @@
+using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.Collections;
@@ -67,7 +68,7 @@ public class PreHotfix : MonoBehaviour
                 if (entry.IsFile && entry.Name.EndsWith(endString))
                 {
                     byte[] buffer = new byte[entry.Size];
-                    zipInput.Read(buffer, (int)entry.Offset, buffer.Length);
+                    StreamUtils.ReadFully(zipInput, buffer);
                     return buffer;
                 }
             }
@@ -152,6 +153,8 @@ public class PreHotfix : MonoBehaviour
                 {
                     ZipEntry entry = FindZip(input, "_patch.zip");                    
                     byte[] buff = GetData(input, abName);
+                    // The worker waits for the bundle to be registered, so its task in the list ends
+                    // only then.
                     Task task1 = Task.RunInMainThread(() =>
                     {
                         AssetBundle ab = AssetBundle.LoadFromMemory(buff);
@@ -159,7 +162,7 @@ public class PreHotfix : MonoBehaviour
                         // bundleNames.
                         mBundleManager.Add(abName, ab);
                     });
-                    tasks.Add(task1);
+                    task1.Wait();
                 }                
             });
             tasks.Add(task);
@@ -310,13 +313,13 @@ public class PreHotfix : MonoBehaviour
                 {
                     using (ZipInputStream zipInput = new ZipInputStream(input))
                     {
-                        ZipEntry entry = input.GetNextEntry();
-                        for (; entry != null; entry = input.GetNextEntry())
+                        ZipEntry entry = zipInput.GetNextEntry();
+                        for (; entry != null; entry = zipInput.GetNextEntry())
                         {
                             if (entry.IsFile && entry.Name.EndsWith("skybox-space"))
                             {
                                 byte[] buffer = new byte[entry.Size];
-                                zipInput.Read(buffer, (int)entry.Offset, buffer.Length);
+                                StreamUtils.ReadFully(zipInput, buffer);
                             }
                         }
                     }

@@ -100,6 +100,8 @@ public class UIHighLight : MonoBehaviour , ClickAbleInterface
 
     void OnExit( GameObject go , PointerEventData eventData )
     {
+        // An enter move still running is stopped, so it cannot make the item clickable afterwards.
+        this.transform.DOKill( );
         EventTriggerListener.Get( this.gameObject ).onExit -= OnExit;
         EventTriggerListener.Get( this.gameObject ).onClick -= OnClick;
         if ( IsChangeImage && m_OrigImage != null && m_OrigSprite != null )
@@ -111,9 +113,8 @@ public class UIHighLight : MonoBehaviour , ClickAbleInterface
         this.transform.DOLocalMoveZ( 0f , m_Time )
           .OnComplete( ( ) =>
            {
-               // Sets scale to one, not m_OrigScale, after DOScale below has run for the same
-               // time.
-               this.transform.localScale = Vector3.one;
+               // Sets the original scale, where DOScale below has run for the same time.
+               this.transform.localScale = m_OrigScale;
                EventTriggerListener.Get( this.gameObject ).onEnter += OnEnter;
                if ( m_ChangeOrder != null )
                {

@@ -90,6 +90,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
     ///////////////////////////
     private bool isVrVideo = false;
     private DorterenRPGetPlayInfo _currentPlayInfo;
+    private Coroutine _updateTimeProcess;
     private static Action<string, int> jf;
 
     [DllImportAttribute("__Internal", EntryPoint = "GetAPPUpPlayUrl")]
@@ -841,8 +842,7 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
         while (true)
         {
             // This loop runs once a second for as long as the object lives. It is started in the
-            // first-frame callback of each video, after StopAllCoroutines on the control in
-            // ShowVideo.
+            // first-frame callback of each video, which stops the previous video's loop.
             SetTimeInfo("start");
             SetProgressBar((float)_currentVideoCtrl.PlayTime / (float)_currentVideoCtrl.MaxTime);
             Debug.Log("当前播放时间：" + _currentVideoCtrl.PlayTime);
@@ -925,8 +925,14 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
             DorterenGetPlayInfoManager.Instance.RequestPlayInfo(this, info.id);
         }
 
+        if (_currentVideoCtrl == null)
+        {
+            return;
+        }
+
         // Runs once the first frame is ready. It recenters the view, hides loading tips, seeks to
-        // the saved record_time and starts the time and progress updates.
+        // the saved record_time and starts the time and progress updates in place of the previous
+        // video's.
         _currentVideoCtrl.mOnVideoFirstFrameReady = delegate
         {
             GvrViewer.Instance.Recenter();
@@ -934,7 +940,11 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
 
             Debug.Log("mOnVideoFirstFrameReady");
             _currentVideoCtrl.SetPlayTime(info.record_time);
-            StartCoroutine(UpdateTimeProcess());
+            if (_updateTimeProcess != null)
+            {
+                StopCoroutine(_updateTimeProcess);
+            }
+            _updateTimeProcess = StartCoroutine(UpdateTimeProcess());
             _goodTip.SetActive(false);
 
             // The hand-play panel opens only in HAND control state and only if it is not already
@@ -1056,9 +1066,11 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
             Debug.LogError("FinishDorterenGetPlayInfo is error!");
             return;
         }
-        // Only code 2000 goes on to play; any other code is dropped without a log.
+        // Only code 2000 goes on to play; the play info is kept for an address the native side
+        // posts later.
         if (data.code == 2000)
         {
+            _currentPlayInfo = data;
             SetUIDisplay(data.video_format);
             // playinfo_type is compared with the enum member names. Only the first entry of each
             // data list is used.
@@ -1078,6 +1090,12 @@ public class UIVideoPlayer : MonoBehaviour, DorterenGetPlayInfoListener
                 _currentVideoCtrl.LoadNetMovie(url);
             }
             
+        }
+        else
+        {
+            Debug.LogError("FinishDorterenGetPlayInfo code:" + data.code);
+            // Nothing plays, so the same video may be asked for again.
+            _currentVideoInfo = null;
         }
     }
 

@@ -192,8 +192,7 @@ public class VideoCtrl : MonoBehaviour {
                 break;
         }
 
-        // The extra code text is appended after a space; the default branch below replaces the
-        // whole message instead, so the main error text is lost there.
+        // The extra code text is appended after the main error text and a space.
         msg += " ";
         switch (errorCodeExtra)
         {
@@ -211,7 +210,7 @@ public class VideoCtrl : MonoBehaviour {
                 break;
 
             default:
-                msg = "Unknown error " + errorCodeExtra;
+                msg += "Unknown error " + errorCodeExtra;
                 break;
         }
 
@@ -263,6 +262,8 @@ public class VideoCtrl : MonoBehaviour {
         catch (Exception)
         {
         }
+        IsPlaying = false;
+        IsReady = false;
         if (OnCloseCallback != null)
         {
             OnCloseCallback(movieurl, PlayedTime);

@@ -110,7 +110,7 @@ public class VideoMenu : MonoBehaviour {
             if (!string.IsNullOrEmpty(err))
             {
                 Debug.LogError("LPL 失败:" + err);
-                // The error path invokes callback, so callers are not left waiting.
+                // The error path invokes callback too, so callers are not left waiting.
                 callback();
                 return;
             }
@@ -125,6 +125,7 @@ public class VideoMenu : MonoBehaviour {
             }
 
             listProgram.AddRange(wraper.result.list);
+            callback();
         }));
     }
 
@@ -132,14 +133,14 @@ public class VideoMenu : MonoBehaviour {
     {
         string requestErr = null;
         string requestData = null;
-        // Fetches only when the cache does not reach startIndex. Appending assumes pages load in
-        // order, with no gap.
+        // Fetches only when the cache does not reach startIndex: everything from the end of the
+        // cache to the end of this page, so appending leaves no gap.
         if (m_VideoList.Count - 1 < startIndex)
         {
             WWWForm form = new WWWForm();
-            // The "page" field carries startIndex, the item offset, e.g. 18 for page 1.
-            form.AddField("page", startIndex);
-            form.AddField("num", m_MaxItemNum);
+            // The "page" field carries the item offset, e.g. 18 when the cache holds page 0.
+            form.AddField("page", m_VideoList.Count);
+            form.AddField("num", startIndex + m_MaxItemNum - m_VideoList.Count);
             form.AddField("classify", 0);
             form.AddField("doublescreen", 0);
             form.AddField("type", 0);
@@ -174,13 +175,13 @@ public class VideoMenu : MonoBehaviour {
 
             UnityEngine.WWW logoRequest = new UnityEngine.WWW(pInfo.icon);
             yield return logoRequest;
-            // One failed or empty poster ends the loop, so the remaining tiles on this page stay
-            // hidden.
+            // A failed or empty poster leaves its tile hidden; the rest of the page still loads.
             if (!string.IsNullOrEmpty(logoRequest.error) || logoRequest.size == 0)
             {
                 string error = string.IsNullOrEmpty(logoRequest.error) ? string.Empty : logoRequest.error;
                 UnityEngine.Debug.Log("下载海报出错:" + error);
-                yield break;
+                logoRequest.Dispose();
+                continue;
             }
             GameObject go = m_listButton[i];
             go.SetActive(true);

@@ -41,10 +41,14 @@ public class WebCamManager : MonoBehaviour
         {
             WebCamDevice device = devices[i];
             // Front cameras are skipped; the loop does not break, so the last rear-facing device
-            // wins.
+            // wins, and the texture made for an earlier one is released.
             if(device.isFrontFacing)
             {
                 continue;
+            }
+            if(m_WebCamera != null)
+            {
+                Destroy(m_WebCamera);
             }
             string name = device.name;
             // Half the screen width is requested in VR mode, e.g. 1920 gives 960.
@@ -97,7 +101,7 @@ public class WebCamManager : MonoBehaviour
             m_UseWebCamera = !m_UseWebCamera;
             if(m_UseWebCamera)
             {
-                // With no Skybox object, turning the view on does nothing, though the flag still
+                // With no Skybox object, the key does nothing either way, though the flag still
                 // flips.
                 if(m_Skybox != null)
                 {
@@ -106,7 +110,7 @@ public class WebCamManager : MonoBehaviour
                     Play();
                 }
             }
-            else
+            else if(m_Skybox != null)
             {
                 m_Skybox.SetActive(true);
                 m_ShowTex.gameObject.SetActive(false);

@@ -250,6 +250,10 @@ namespace ProgressBar.Tests
             Assert.Equal(-1f, At("VideoScreen").transform.localPosition.z, 3);
             Assert.True(On(Player + "normal/pull_screen/close"));
 
+            // The native side's play address for the video shown.
+            NotificationCenter.GetInstance().PostNotification("PlayUpIosVideo", "http://media.videoservice.example/101125.mp4");
+            Assert.True(Host.WaitUntil(() => Shown("ScreenIMAX") == "101125", 5));
+
             Host.Command("click " + Player + "normal/back");
             Assert.True(On(Brands) && !On(Player));
         }
@@ -364,6 +368,12 @@ namespace ProgressBar.Tests
             StartApp();
             GameObject top = At(Menu + "UITopMenu/Top1");
             UIHighLight light = top.GetComponent<UIHighLight>();
+            // Left before its tween ends: not clickable afterwards.
+            Host.Command("enter " + Menu + "UITopMenu/Top1");
+            Host.Wait(0.1f);
+            Host.Command("exit " + Menu + "UITopMenu/Top1");
+            Host.Wait(0.25f);
+            Assert.False(light.IsClickAble);
             Host.Command("enter " + Menu + "UITopMenu/Top1");
             Assert.Equal(new Vector3(1.4f, 1.4f, 1f), top.transform.localScale);
             Assert.Equal(Color.yellow, top.GetComponent<Image>().color);

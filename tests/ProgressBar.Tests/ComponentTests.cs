@@ -219,6 +219,12 @@ namespace ProgressBar.Tests
             Assert.Equal(2, order.transform.GetSiblingIndex());
             order.Reset();
             Assert.Equal(1, order.transform.GetSiblingIndex());
+            ChangeOrder none = Attach<ChangeOrder>("D", c => c.transform.SetParent(panel, false));
+            none.transform.SetSiblingIndex(0);
+            none.Change();
+            Assert.Equal(0, none.transform.GetSiblingIndex());
+            none.Reset();
+            Assert.Equal(0, none.transform.GetSiblingIndex());
         }
 
         [Fact]

@@ -76,14 +76,24 @@ namespace ProgressBar.Tests
             Host.Frame();
             Assert.True(ActiveScene("FilmPlayer"));
             Assert.Equal("http://media.moviehub.example/film/1003.mp4", films.fileapp);
-            Assert.Equal(1, PlayerPrefs.GetInt("1003"));
+            Assert.Equal(films.fileapp, PlayerPrefs.GetString("1003"));
+            Assert.Equal(1, PlayerPrefs.GetInt("1003doublescreen"));
         }
 
         [Fact]
         public void F1_PagingStopsAtBothEndsWithListsInStepWithTheSlots()
         {
-            int hits = Start("films");
-            Assert.True(Shows(8, "1007"));
+            int hits = 0;
+            Unserved("http://img.moviehub.example/poster/1001.png", () =>
+            {
+                hits = Start("films");
+                Assert.True(Shows(8, "1007"));
+            });
+            Assert.Equal("1002", Poster(3));
+            Host.Command("click " + List + "Icon3");
+            Host.Wait(0.2f);
+            Assert.Equal("1002", At(Detail + "Poster").GetComponent<Image>().sprite.name);
+            Host.Command("click " + Detail + "Back");
             int before = Server.Hits.Count;
             Host.Command("click " + List + "Minuspage");
             Assert.Equal("已经是首页了", TextAt(Canvas + "Info"));

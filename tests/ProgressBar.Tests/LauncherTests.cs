@@ -187,6 +187,22 @@ namespace ProgressBar.Tests
             Click(Menu + "Back");
             Assert.True(At(D0 + "MainMenu").activeSelf);
             Assert.True(At(D0 + "Flags/Home").activeSelf);
+
+            // From an empty catalogue cache, as at the app's start: Next twice before a page
+            // arrives, with one poster missing on the page shown.
+            ((System.Collections.IList)typeof(VideoMenu).GetField("m_VideoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            Unserved("http://img.moviehub.example/poster/1037.png", () =>
+            {
+                Click(D0 + "MainMenu/Movies");
+                Click(Menu + "Next");
+                Click(Menu + "Next");
+                Assert.True(Host.WaitUntil(() => At(Menu + "Items/Item3").activeSelf, 10));
+            });
+            Assert.Equal("1039", Poster(Menu + "Items/Item3"));
+            Assert.False(At(Menu + "Items/Item1").activeSelf);
+            Click(Menu + "Pre");
+            Assert.True(Host.WaitUntil(() => At(Menu + "Items/Item17").activeSelf, 10));
+            Assert.Equal("1018", Poster(Menu + "Items/Item0"));
         }
 
         [Fact]
@@ -266,6 +282,12 @@ namespace ProgressBar.Tests
             VRService.ShowInputMethod(false);
             Host.Wait(0.5f);
             Assert.False(pad.activeSelf);
+            Host.Command("enter " + D0 + "AppView/AppScreen_PC/Surface");
+            VRService.ShowInputMethod(true);
+            VRService.ShowInputMethod(false);
+            VRService.ShowInputMethod(true);
+            Host.Wait(0.5f);
+            Assert.True(pad.activeSelf);
 
             var recent = LitJson.JsonMapper.ToObject<ProgramInfo[]>(PlayerPrefs.GetString(Application.productName + "_RecentVideo"));
             Assert.Equal(new[] { 1002, 1001, 772 }, recent.Select(p => p.programId));
@@ -324,6 +346,19 @@ namespace ProgressBar.Tests
             Assert.Contains("GET future.videoservice.example/api/API/V1/Category/ProgramList?categoryCode=1&pageStart=0&pageSize=18", HitsSince(hits));
             Assert.Equal(18, HttpCamera.sVideoInfo[1].Count);
             Assert.Equal("v772", HttpCamera.mVooleInfo.fid);
+
+            // With no Skybox the back key changes nothing, pressed twice; a rig with distortion on
+            // and no distortion texture starts its cameras without one.
+            Object.DestroyImmediate(At("Skybox"));
+            using (Host.DeferAwake())
+                SceneKit.Set(SceneKit.Add<WebCamManager>("NoSkybox", null), "m_ShowTex", SceneKit.Add<RawImage>("View", null));
+            Host.Command("key Escape");
+            Host.Command("key Escape");
+            Transform plain = SceneKit.Make("PlainRig", null, typeof(DorterenCameraController)).transform;
+            plain.GetComponent<DorterenCameraController>().enableDistortion = true;
+            SceneKit.Make("LeftCamera", plain, typeof(Camera), typeof(DorterenCamera));
+            Host.Frame();
+            Assert.DoesNotContain(Host.LogLines, l => l.Contains("NullReferenceException"));
         }
     }
 }

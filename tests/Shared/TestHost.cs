@@ -45,6 +45,17 @@ namespace Tests
             return hits;
         }
 
+        /// <summary>Runs the action while the stub server answers 404 for one URL that it serves.</summary>
+        public static void Unserved(string url, System.Action action)
+        {
+            var files = (System.Collections.Generic.Dictionary<string, string>)typeof(StubServer.Server)
+                .GetField("files", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Server);
+            string key = url.Substring("http://".Length), file = files[key];
+            files.Remove(key);
+            try { action(); }
+            finally { files[key] = file; }
+        }
+
         /// <summary>The hits to the server since a count taken before.</summary>
         public static string[] HitsSince(int count) => Server.Hits.Skip(count).ToArray();
 

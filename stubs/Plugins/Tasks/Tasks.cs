@@ -46,11 +46,12 @@ namespace U3D.Threading.Tasks
             return new Task(done.Task);
         }
 
-        /// <summary>Completes when every task in the list has, including tasks added to it meanwhile.</summary>
-        public static Task WhenAll(IList<Task> tasks) => Run(() =>
+        /// <summary>Completes when every task that the list holds at the call has.</summary>
+        public static Task WhenAll(IList<Task> tasks)
         {
-            for (int i = 0; i < tasks.Count; i++) tasks[i].Wait();
-        });
+            var all = new List<Task>(tasks);
+            return Run(() => { foreach (Task t in all) t.Wait(); });
+        }
 
         public void Wait()
         {

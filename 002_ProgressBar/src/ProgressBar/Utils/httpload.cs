@@ -237,6 +237,11 @@ public class httpload : MonoBehaviour
                     }
                 }
             }
+            else
+            {
+                // A failed poster keeps its place, so spriteList stays in step with the slots.
+                spriteList.Add(null);
+            }
         }
     }
 
@@ -303,8 +308,9 @@ public class httpload : MonoBehaviour
     public string fileapp = string.Empty;
     public int filetype;
     /// <summary>
-    /// Stores the selected film's address and screen mode under its id before loading scene 1; the
-    /// PlayerPrefs round trip also sets fileapp and filetype.
+    /// Stores the selected film's address under its id and its screen mode under the id followed by
+    /// "doublescreen" before loading scene 1; the PlayerPrefs round trip also sets fileapp and
+    /// filetype.
     /// </summary>
     public void Playmove()
     {
@@ -321,8 +327,8 @@ public class httpload : MonoBehaviour
         {
             if (str == secondId)
             {
-                PlayerPrefs.SetInt(secondId, seconddoublescreen);
-                filetype = PlayerPrefs.GetInt(secondId);
+                PlayerPrefs.SetInt(secondId + "doublescreen", seconddoublescreen);
+                filetype = PlayerPrefs.GetInt(secondId + "doublescreen");
 
             }
         }
@@ -342,6 +348,7 @@ public class httpload : MonoBehaviour
         moveinfo.Clear();
         listmovetitle.Clear();
         moveidlist.Clear();
+        doublescreenlist.Clear();
         // Paging forward happens only while a page fits in the eight poster slots.
         if (pageMovieNum <= 8)
         {
@@ -380,6 +387,7 @@ public class httpload : MonoBehaviour
             moveinfo.Clear();
             listmovetitle.Clear();
             moveidlist.Clear(); //remove this list icon
+            doublescreenlist.Clear();
         }
 
     }
