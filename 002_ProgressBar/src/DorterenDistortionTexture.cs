@@ -18,6 +18,11 @@ public class DorterenDistortionTexture : MonoBehaviour
 		distortionMaterial.hideFlags = HideFlags.HideAndDontSave;
 	}
 
+	// HideAndDontSave keeps the material past scene loads, so it is destroyed with this object.
+	void OnDestroy() {
+		Destroy (distortionMaterial);
+	}
+
 	void Start() {
 		float x = 0.0f;
 		float y = 0.0f;

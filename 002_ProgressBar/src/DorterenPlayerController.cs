@@ -51,6 +51,12 @@ public class DorterenPlayerController : MonoBehaviour
         transform.rotation=newQuaternion;
     }
 
+    // The sensors started in Awake are stopped with this object.
+    void OnDestroy()
+    {
+        Ling_UninitSensors();
+    }
+
     protected void OnGUI()
     {
         Event e = Event.current;

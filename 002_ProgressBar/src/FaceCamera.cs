@@ -5,9 +5,21 @@ public class FaceCamera : MonoBehaviour {
     [SerializeField]
     private float mDefaultDistance = 5f;
 
+    private GvrHead mHead;
+
     public void Awake()
     {
-        GvrViewer.Controller.Head.OnHeadUpdated += OnHeadUpdated;
+        mHead = GvrViewer.Controller.Head;
+        mHead.OnHeadUpdated += OnHeadUpdated;
+    }
+
+    // The head may outlive this object, so the handler goes with it.
+    void OnDestroy()
+    {
+        if (mHead != null)
+        {
+            mHead.OnHeadUpdated -= OnHeadUpdated;
+        }
     }
 
     /// <summary>

@@ -140,9 +140,11 @@ public class Hotfix : MonoBehaviour
 		try
         {
             //加载更新里面的配置
-            StreamReader reader = lConfigFile.OpenText();
-            UpdateConfig localConfig = JsonMapper.ToObject<UpdateConfig>(reader);
-            reader.Close();
+            UpdateConfig localConfig;
+            using (StreamReader reader = lConfigFile.OpenText())
+            {
+                localConfig = JsonMapper.ToObject<UpdateConfig>(reader);
+            }
             //解决自动版本更新问题，按时间判定
             if (localConfig != null)
             {
@@ -273,6 +275,7 @@ public class Hotfix : MonoBehaviour
             MemoryStream ms = new MemoryStream(zipReq.Result.bytes);
             fastZip.ExtractZip(ms, UnZipPath, FastZip.Overwrite.Always, null, string.Empty, null, false, true);
             ms.Close();
+            zipReq.Result.Dispose();
         }
 
         mState = StateDef.DownloadManifest;
@@ -443,6 +446,7 @@ public class Hotfix : MonoBehaviour
             {
                 LogError("下载更新文件出错:" + kPair.Key);
                 mState = StateDef.Error;
+                dFile.Dispose();
                 yield break;
             }
 
@@ -453,6 +457,7 @@ public class Hotfix : MonoBehaviour
             {
                 LogError("已下载文件出错:" + kPair.Key);
                 mState = StateDef.Error;
+                dFile.Dispose();
                 yield break;
             }
 
@@ -463,6 +468,7 @@ public class Hotfix : MonoBehaviour
                 Directory.CreateDirectory(dir);
             }
             File.WriteAllBytes(fullPath, dFile.bytes);
+            dFile.Dispose();
 
             yield return null;
 

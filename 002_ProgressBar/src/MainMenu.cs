@@ -362,12 +362,14 @@ public class MainMenu : MonoBehaviour
             {
                 string err = string.IsNullOrEmpty(iRequest.error) ? string.Empty : iRequest.error;
                 Debug.LogError("LVP 获取电影信息出错:" + err);
+                iRequest.Dispose();
                 continue;
             }
             Transform go = m_RecentVideo[i];
             go.gameObject.SetActive(true);
             go.GetComponent<RawImage>().texture = iRequest.texture;
             go.Find("Text").GetComponent<Text>().text = Helper.ToShortName(enRow.video_name);
+            iRequest.Dispose();
 
         }
 

@@ -74,6 +74,7 @@ public class NewVideoInfo : MonoBehaviour {
         if (errno != 0)
         {
             callback(jWrap["errmsg"].ToString(), null);
+            request.Dispose();
             yield break;
         }
 
@@ -86,8 +87,8 @@ public class NewVideoInfo : MonoBehaviour {
         // Args are joined with newlines, so both sides must use the same order and separator.
         string raw = string.Join("\n", args);
         byte[] raw_bytes = System.Text.Encoding.UTF8.GetBytes(raw);
-        // HMAC.Create takes an algorithm name, so the secret is used here as that name.
-        HMAC h = HMAC.Create(secret);
+        // The secret is the key of an HMAC-SHA1, the default HMAC.
+        HMAC h = new HMACSHA1(Encoding.UTF8.GetBytes(secret));
         byte[] hash = h.ComputeHash(raw_bytes);
         string b64 = Convert.ToBase64String(hash);
         b64.Replace('-', '+');

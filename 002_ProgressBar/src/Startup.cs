@@ -72,6 +72,7 @@ public class Startup : MonoBehaviour
         if (request == null)
         {
             Debug.LogError("异常");
+            IsLoadingLock = true;
             yield break;
         }
         yield return request;

@@ -187,8 +187,8 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
     //左右翻页箭头
     private void PageLeftArrowClick(GameObject obj, PointerEventData eventData)
     {
-        // The page number changes before the reply arrives; a failed or empty reply leaves
-        // _currentPageNum advanced while the items shown stay from the old page.
+        // The next page is asked for and _currentPageNum follows the reply, so a failed or empty
+        // reply leaves it on the page shown.
         if (_currentPageNum <= 1)
         {
             Debug.Log("已经到首页了！");
@@ -218,14 +218,12 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
         if (isleft)
         {
             Debug.Log("左翻页");
-            _currentPageNum--;
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum, 6, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum - 1, 6, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
         }
         else
         {
             Debug.Log("右翻页");
-            _currentPageNum++;
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum, 6, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum + 1, 6, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
         }
     }
 
@@ -248,8 +246,11 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
         // their 0-based slot index matching _brandList order.
         int id = Helper.SubEndNum(obj.name);
         Debug.Log("点击了品牌:" + id);
-        // Clicking a slot beyond the loaded entries throws, since the index exceeds
-        // _currentItemInfo.
+        // A slot beyond the loaded entries does nothing.
+        if (id >= _currentItemInfo.Count)
+        {
+            return;
+        }
         int category_id = _currentItemInfo[id].id;
 
         //ui显示处理

@@ -200,8 +200,8 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
     //左右翻页箭头
     private void PageLeftArrowClick(GameObject obj, PointerEventData eventData)
     {
-        // As in the brand list, the counter moves before the reply and stays moved if the reply is
-        // empty or fails.
+        // As in the brand list, the next page is asked for and the counter follows the reply, so an
+        // empty or failed reply leaves it on the page shown.
         if (_currentPageNum <= 1)
         {
             Debug.Log(" 栏目 已经到首页了！");
@@ -231,14 +231,12 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
         if (isleft)
         {
             Debug.Log("左翻页");
-            _currentPageNum--;
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum, 9, _currentMenuCode);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum - 1, 9, _currentMenuCode);
         }
         else
         {
             Debug.Log("右翻页");
-            _currentPageNum++;
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum, 9, _currentMenuCode);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum + 1, 9, _currentMenuCode);
         }
     }
 
@@ -261,10 +259,14 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
 
     private void BrandItemOnClick(GameObject obj, PointerEventData eventData)
     {
-        // Item object names must end in their 0-based slot index; clicking a slot past the loaded
-        // entries throws.
+        // Item object names must end in their 0-based slot index; a slot past the loaded entries
+        // does nothing.
         int id = Helper.SubEndNum(obj.name);
         Debug.Log("点击了栏目:" + id);
+        if (id >= _currentItemInfo.Count)
+        {
+            return;
+        }
         int category_id = _currentItemInfo[id].id;
 
         //ui显示处理
@@ -347,6 +349,7 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
             else
             {
                 _itemList[i].gameObject.SetActive(true);
+                _itemList[i].Find("Text").GetComponent<Text>().text = _currentItemInfo[i].title;
             }
         }
     }
@@ -372,9 +375,6 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
                     Transform selectObject = _itemList[i];
                     selectObject.gameObject.SetActive(true);
                     selectObject.Find("Icon").GetComponent<RawImage>().texture = request.texture;
-                    // The title is set only when the icon loads, so a failed or missing icon
-                    // leaves the slot's previous text.
-                    selectObject.Find("Text").GetComponent<Text>().text = _currentItemInfo[i].title;
                 }
                 request.Dispose();
             }

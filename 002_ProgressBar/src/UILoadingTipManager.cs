@@ -109,6 +109,8 @@ public class UILoadingTipManager : MonoBehaviour {
 					// frame.
 					_ready321Tip[i].text = 3 + _constReady321Tip;
 				}
+				// A countdown still running stops, so only the new one writes the labels.
+				StopAllCoroutines();
 				StartCoroutine(UpdateRead321Tip());
 				break;
             case TipType.HIDE_ALL:
@@ -129,10 +131,9 @@ public class UILoadingTipManager : MonoBehaviour {
 		_type = TipType.NORMAL_TIP;
 		SetDisplay ();
 		SetControlDisplayTip ();
-		// CancelInvoke first so a new timed tip restarts the timer instead of being hidden early
-		// by an older one.
+		// CancelInvoke first so a new tip, timed or not, is not hidden early by an older timed one.
+		CancelInvoke("DelayHideNormalTip");
 		if (delayTime > 0f) {
-			CancelInvoke("DelayHideNormalTip");
 			Invoke ("DelayHideNormalTip", delayTime);
 		}
 	}

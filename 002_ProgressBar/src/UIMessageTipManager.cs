@@ -100,6 +100,8 @@ public class UIMessageTipManager : MonoBehaviour {
 			{
 				_ready321Tip[i].text = 3 + _constReady321Tip;
 			}
+			// A countdown still running stops, so only the new one writes the labels.
+			StopAllCoroutines();
 			StartCoroutine(UpdateRead321Tip());
 			break;
 		}

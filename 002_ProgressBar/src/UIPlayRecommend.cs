@@ -460,9 +460,9 @@ public class UIPlayRecommend : MonoBehaviour,DorterenGetInfoRecommendListListene
             if (string.IsNullOrEmpty(url))
             {
                 Debug.LogError("LoadRecommendItemImage  icon url is Null ! id:"+_currentRecommendItemInfo[i].ref_id);
-                // A missing picture URL ends the whole loop. This card and all later ones keep
-                // their bg placeholder and their old title.
-                break;
+                // A missing picture URL skips this card, which keeps its bg placeholder and its old
+                // title; later cards still load.
+                continue;
             }
 
             if (_currentRecommendItemInfo[i].type != 2)

@@ -72,9 +72,10 @@ public class UITweenManager : MonoBehaviour
         Tweener tween = go.transform.DOLocalMoveZ( -mMoveZ , mMoveTime )
             .OnComplete( ( ) =>
             {
-                // Runs without the null check above, so a missing Play button would throw when the
-                // tween finishes.
-                mPlayBtn.SetActive( true );
+                if ( mPlayBtn != null )
+                {
+                    mPlayBtn.SetActive( true );
+                }
             } );
         if ( mExitListener != null )
         {
@@ -111,10 +112,11 @@ public class UITweenManager : MonoBehaviour
                 rayAble.raycastTarget = true;
             } );
 
-        // Uses mExitListener without a null check, so this path needs the exit panel to be
-        // assigned.
-        mExitListener.DOKill( );
-        mExitListener.gameObject.SetActive( false );
+        if ( mExitListener != null )
+        {
+            mExitListener.DOKill( );
+            mExitListener.gameObject.SetActive( false );
+        }
 
         mEnterGo = null;
     }

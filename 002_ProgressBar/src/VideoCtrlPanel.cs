@@ -142,9 +142,8 @@ public class VideoCtrlPanel : MonoBehaviour
         {
             SetPlayTime(mVideoCtrl.PlayTime);
             SetTotalTime(mVideoCtrl.MaxTime);
-            // While MaxTime is 0 the division gives NaN or infinity; Clamp01 maps these into 0..1
-            // before they reach the bar.
-            SetProgressBar(mVideoCtrl.PlayTime * 1.0f / mVideoCtrl.MaxTime);
+            // While MaxTime is 0 the bar stays empty, as 0/0 would give NaN, which Clamp01 keeps.
+            SetProgressBar(mVideoCtrl.MaxTime > 0 ? mVideoCtrl.PlayTime * 1.0f / mVideoCtrl.MaxTime : 0);
             yield return new WaitForSeconds(1);
         }
     }
@@ -154,8 +153,8 @@ public class VideoCtrlPanel : MonoBehaviour
     /// <param name="time"></param>
     string FormatTime(int time)
     {
-        // Minutes are not bounded and seconds are not zero-padded, e.g. 3725 gives "62:5".
-        return string.Format("{0}:{1}", time / 60, time % 60);
+        // Minutes are not bounded and seconds are padded to two digits, e.g. 3725 gives "62:05".
+        return string.Format("{0}:{1:D2}", time / 60, time % 60);
     }
 
     /// <summary>

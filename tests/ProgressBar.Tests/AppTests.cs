@@ -314,6 +314,11 @@ namespace ProgressBar.Tests
             Assert.Equal("tip", TextAt(Special + "UILoadingTipManager/normal_tip/tip"));
             Host.Wait(1.1f);
             Assert.False(On(Special + "UILoadingTipManager/normal_tip"));
+            tips.ShowNormalTip("timed", 1f);
+            Host.Wait(0.5f);
+            tips.ShowNormalTip("untimed");
+            Host.Wait(0.6f);
+            Assert.True(On(Special + "UILoadingTipManager/normal_tip"));
             tips.Show(TipType.HIDE_ALL);
             Assert.True(At(Root).GetComponent<GraphicRaycaster>().enabled && On("Cardboard/GvrMain/Head/Main Camera/CustomReticle"));
         }

@@ -249,6 +249,8 @@ namespace ProgressBar.Tests
             Assert.Equal(("no more films", null), Request(NewVideoInfo.cVideoList, "page", 40));
             Assert.Equal(("no such film", null), Request(NewVideoInfo.cVideoInfo, "id", 9999));
             Assert.Equal(("404 Not Found", null), Request("http://www.videoservice.example/api/none", "id", 1));
+            // The secret keys the HMAC (RFC 2202's second HMAC-SHA1 case).
+            Assert.Equal("7/zfauXrL6LSdBbV8YTfnCWafHk=", info.MakeToken("Jefe", "what do ya want for nothing?"));
         }
     }
 }

@@ -215,7 +215,7 @@ namespace ProgressBar.Tests
             Host.Wait(1.1f);
             Assert.False(At(D0 + "Movie/SliderBackground").activeSelf || At(D0 + "Movie/NetTip/Spinner").activeSelf);
             Assert.Equal("0:20", TextAt(Panel + "TotalTime"));
-            Assert.Equal("0:1", TextAt(Panel + "PlayTime"));
+            Assert.Equal("0:01", TextAt(Panel + "PlayTime"));
 
             Click(Panel + "Pause");
             Assert.True(At(Panel + "Play").activeSelf);
