@@ -331,7 +331,7 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
             int page_max;
             string ou_page_tip;
             // Page number, page count and the "current/total" text all come from the server's
-            // paging fields rather than the locally incremented counter.
+            // paging fields.
             MyMonoTools.CheckCurrentPage(data.data.per_page,data.data.current_page,data.data.total, data.data.result_set.Count, out current_page_num, out page_max,out ou_page_tip);
             Debug.Log("current_page_num:" + current_page_num + "  page_max:" + page_max + "  ou_page_tip:" + ou_page_tip);
             _page_num_tip.text = ou_page_tip;
