@@ -34,7 +34,6 @@ namespace weltaRex {
             Hide();
 
             StopAllCoroutines();
-            monitorCoroutine = null;
         }
 
         public void CompleteLoading() {
@@ -104,8 +103,7 @@ namespace weltaRex {
             }
 
             Hide();
-            // The handle is kept so HideAndEnd can stop the monitoring loop.
-            monitorCoroutine = StartCoroutine( MonitorToEnter() );
+            StartCoroutine( MonitorToEnter() );
         }
 
         private IEnumerator DoEnter() {
@@ -125,7 +123,7 @@ namespace weltaRex {
                 yield return null;
             }
 
-            monitorCoroutine = StartCoroutine( MonitorToWithdraw() );
+            StartCoroutine( MonitorToWithdraw() );
         }
 
         /// <summary>
@@ -204,7 +202,6 @@ namespace weltaRex {
         private float monitorToWithdrawAngle = 25;
         //}
 
-        private Coroutine                monitorCoroutine;
         private float                    monitorToEnterDuration;
         /// <summary>
         /// Never assigned here, so it stays 0 and the withdraw fires on the second out-of-range
