@@ -23,7 +23,7 @@ namespace weltaRex {
 
             // Three tiles have to be filled; with fewer ads the state stays FetchingAD and back
             // still leaves the scene.
-            if( adCount < 3 ) {
+            if( adCount < kAdCount ) {
                 ADLogger.Instance.W( "[EndGameController] OnFetchCompleted() no enough ad?! " + adCount );
                 return;
             }
