@@ -42,15 +42,15 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
             // runs.
             if (_instance == null)
             {
-                GameObject mobileLeftControler = GameObject.Find("UIRootManager");
-                GameObject prefab = mobileLeftControler.transform.Find("Left/Pin0/UIBrandList").gameObject;
-                if (prefab == null)
+                GameObject uiRoot = GameObject.Find("UIRootManager");
+                GameObject target = uiRoot.transform.Find("Left/Pin0/UIBrandList").gameObject;
+                if (target == null)
                 {
                     Debug.Log("UIBrandList 没有挂载在界面上");
                 }
                 else
                 {
-                    _instance = prefab.GetComponent<UIBrandList>();
+                    _instance = target.GetComponent<UIBrandList>();
                 }
             }
             // Activation and FirstAction happen only when the panel is inactive, so each
@@ -92,9 +92,9 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
         // becomes (120, 5, 0).
         inPos = new Vector3(outPos.x + 100, outPos.y, outPos.z);
 
-        NotificationCenter.GetInstance().AddObserver(this, NotificationUISelfAction, (string)"UISelfAction");
-        NotificationCenter.GetInstance().AddObserver(this, NotificationUIMoveAction, (string)"UIMoveAction");
-        NotificationCenter.GetInstance().AddObserver(this, NotificationUIImmediatelyAction, (string)"UIImmediatelyAction");
+        NotificationCenter.GetInstance().AddObserver(this, NotificationUISelfAction, "UISelfAction");
+        NotificationCenter.GetInstance().AddObserver(this, NotificationUIMoveAction, "UIMoveAction");
+        NotificationCenter.GetInstance().AddObserver(this, NotificationUIImmediatelyAction, "UIImmediatelyAction");
         
         //初始化显示
         Notification notify = new Notification("UISelfAction", false, null);
@@ -112,7 +112,7 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
         InitDisplay();
         // Always requests page 1 with 6 entries for the given code; paging later uses the code
         // from TopMenuConfigManager item 1 instead of this argument.
-        DorterenGetCategoryListManager.Instance.RequestCategoryList(this, 1, 6,code);
+        DorterenGetCategoryListManager.Instance.RequestCategoryList(this, 1, PRE_PAGE_NUM_MAX,code);
     }
 
     public void Hide(bool isUIAction)
@@ -218,12 +218,12 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
         if (isleft)
         {
             Debug.Log("左翻页");
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum - 1, 6, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum - 1, PRE_PAGE_NUM_MAX, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
         }
         else
         {
             Debug.Log("右翻页");
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum + 1, 6, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum + 1, PRE_PAGE_NUM_MAX, Singleton<TopMenuConfigManager>.Instance.GetItem(1).code);
         }
     }
 
@@ -385,19 +385,19 @@ public class UIBrandList : MonoBehaviour , DorterenGetCategoryListListener{
                 _brandList[i].gameObject.SetActive(true);
                 _brandList[i].Find("offset").Find("bg").gameObject.SetActive(true);
 
-                InteractiveGo interactive11 = MyMonoTools.GetOrAddComponent<InteractiveGo>(_brandList[i].gameObject);
-                if (interactive11)
+                InteractiveGo interactive = MyMonoTools.GetOrAddComponent<InteractiveGo>(_brandList[i].gameObject);
+                if (interactive)
                 {
-                    interactive11.enabled = true;
-                    interactive11.SetMid(10);
+                    interactive.enabled = true;
+                    interactive.SetMid(10);
                 }
             }
             else
             {
                 _brandList[i].gameObject.SetActive(true);
 
-                InteractiveGo interactive11 = MyMonoTools.GetOrAddComponent<InteractiveGo>(_brandList[i].gameObject);
-                Destroy(interactive11);
+                InteractiveGo interactive = MyMonoTools.GetOrAddComponent<InteractiveGo>(_brandList[i].gameObject);
+                Destroy(interactive);
 
                 _brandList[i].Find("offset").Find("bg").gameObject.SetActive(true);
             }

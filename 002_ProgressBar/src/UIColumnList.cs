@@ -15,9 +15,6 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
     public Text _page_num_tip;
     private int _currentPageNum; //当前页
     private int PAGE_NUM_MAX;  //总页数
-    /// <summary>
-    /// Paging requests below use a literal 9 per page rather than this constant.
-    /// </summary>
     private const int PRE_PAGE_NUM_MAX = 9; //每页最多资源数
 
     //资源列表
@@ -40,15 +37,15 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
             {
                 // Same fixed scene-path lookup as the brand list; a missing path throws on
                 // .gameObject before the null check.
-                GameObject mobileLeftControler = GameObject.Find("UIRootManager"); ;
-                GameObject prefab = mobileLeftControler.transform.Find("Left/Pin0/UIColumnList").gameObject;  
-                if (prefab == null)
+                GameObject uiRoot = GameObject.Find("UIRootManager");
+                GameObject target = uiRoot.transform.Find("Left/Pin0/UIColumnList").gameObject;  
+                if (target == null)
                 {
                     Debug.Log("UIColumnList 没有挂载在界面上");
                 }
                 else
                 {
-                    _instance = prefab.GetComponent<UIColumnList>();
+                    _instance = target.GetComponent<UIColumnList>();
                 }
             }
             // Each reactivation through Instance re-registers observers; arrow handlers use = here
@@ -87,9 +84,9 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
         outPos = _thisTransform.localPosition;
         inPos = new Vector3(outPos.x + 100, outPos.y, outPos.z);
 
-        NotificationCenter.GetInstance().AddObserver(this, NotificationUISelfAction, (string)"UISelfAction");
-        NotificationCenter.GetInstance().AddObserver(this, NotificationUIMoveAction, (string)"UIMoveAction");
-        NotificationCenter.GetInstance().AddObserver(this, NotificationUIImmediatelyAction, (string)"UIImmediatelyAction");
+        NotificationCenter.GetInstance().AddObserver(this, NotificationUISelfAction, "UISelfAction");
+        NotificationCenter.GetInstance().AddObserver(this, NotificationUIMoveAction, "UIMoveAction");
+        NotificationCenter.GetInstance().AddObserver(this, NotificationUIImmediatelyAction, "UIImmediatelyAction");
         
         //初始化显示
         Notification notify = new Notification("UISelfAction", false, null);
@@ -103,7 +100,7 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
         // The menu code is kept so the arrows request pages for the same menu.
         _currentMenuCode = menuCode;
         _currentPageNum =1;
-        DorterenGetCategoryListManager.Instance.RequestCategoryList(this, 1, 9, _currentMenuCode);
+        DorterenGetCategoryListManager.Instance.RequestCategoryList(this, 1, PRE_PAGE_NUM_MAX, _currentMenuCode);
         // Show() resets the counter to 1 and the total to 1 until the reply arrives.
         Show();
     }
@@ -231,12 +228,12 @@ public class UIColumnList : MonoBehaviour , DorterenGetCategoryListListener{
         if (isleft)
         {
             Debug.Log("左翻页");
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum - 1, 9, _currentMenuCode);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum - 1, PRE_PAGE_NUM_MAX, _currentMenuCode);
         }
         else
         {
             Debug.Log("右翻页");
-            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum + 1, 9, _currentMenuCode);
+            DorterenGetCategoryListManager.Instance.RequestCategoryList(this, _currentPageNum + 1, PRE_PAGE_NUM_MAX, _currentMenuCode);
         }
     }
 
