@@ -30,19 +30,19 @@ public class UITweenManager : MonoBehaviour
         int len = mParent.transform.childCount;
         for ( int i = 0 ; i < len ; i++ )
         {
-            Transform start = mParent.GetChild( i );
+            Transform child = mParent.GetChild( i );
             // The exit panel may sit among the children; it gets the exit handler instead of
             // enter, so it cannot trigger its own zoom.
-            if ( mExitListener != null && start == mExitListener.transform )
+            if ( mExitListener != null && child == mExitListener.transform )
                 continue;
-            EventTriggerListener.Get( start ).onEnter = OnEnter;
+            EventTriggerListener.Get( child ).onEnter = OnEnter;
         }
         if ( mExitListener != null )
         {
             EventTriggerListener.Get( mExitListener ).onExit = OnEnterLeavePanel;
 
             // Requires a child named "Play" under the exit panel; Find returning null throws here.
-            mPlayBtn = (mExitListener.Find( "Play" ).gameObject) as GameObject;
+            mPlayBtn = mExitListener.Find( "Play" ).gameObject;
             EventTriggerListener.Get( mPlayBtn.transform ).onClick = OnClick;
 
             // Hidden until the first hover, so it cannot catch exits before any item is zoomed.
@@ -69,7 +69,7 @@ public class UITweenManager : MonoBehaviour
         }
         // Starting from Z 0 keeps the zoom time matched to the full mMoveZ distance.
         go.transform.localPosition = CopyPosZ( go.transform.localPosition , 0 );
-        Tweener tween = go.transform.DOLocalMoveZ( -mMoveZ , mMoveTime )
+        go.transform.DOLocalMoveZ( -mMoveZ , mMoveTime )
             .OnComplete( ( ) =>
             {
                 if ( mPlayBtn != null )
@@ -106,7 +106,7 @@ public class UITweenManager : MonoBehaviour
         // Return time is scaled to the distance still left, e.g. z -10 with mMoveZ 20 and
         // mMoveTime 1 gives 0.5 s.
         float time = Mathf.Abs( mEnterGo.transform.localPosition.z / mMoveZ ) * mMoveTime;
-        Tweener tween = mEnterGo.transform.DOLocalMoveZ( 0f , time )
+        mEnterGo.transform.DOLocalMoveZ( 0f , time )
             .OnComplete( ( ) =>
             {
                 rayAble.raycastTarget = true;

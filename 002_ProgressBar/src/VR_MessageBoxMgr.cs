@@ -44,11 +44,11 @@ public class MessageBoxManager
         if (messageBoxPanel == null)
         {
             // 加载MessageBoxPanel
-            GameObject messageBoxPanelPrefab = (GameObject)Resources.Load<GameObject>("MessageBoxPanel");
+            GameObject messageBoxPanelPrefab = Resources.Load<GameObject>("MessageBoxPanel");
             if (messageBoxPanelPrefab != null)
             {
                 // 实例化MessageBoxPanel
-                GameObject messageBoxPanelObj = (GameObject)GameObject.Instantiate(messageBoxPanelPrefab);
+                GameObject messageBoxPanelObj = GameObject.Instantiate(messageBoxPanelPrefab);
 
                 if (messageBoxPanelObj != null)
                 {
@@ -84,11 +84,11 @@ public class MessageBoxManager
         if (messageBoxPanel == null)
         {
             // 加载MessageBoxPanel
-            GameObject messageBoxPanelPrefab = (GameObject)Resources.Load<GameObject>("MessageBoxPanel");
+            GameObject messageBoxPanelPrefab = Resources.Load<GameObject>("MessageBoxPanel");
             if (messageBoxPanelPrefab != null)
             {
                 // 实例化MessageBoxPanel
-                GameObject messageBoxPanelObj = (GameObject)GameObject.Instantiate(messageBoxPanelPrefab);
+                GameObject messageBoxPanelObj = GameObject.Instantiate(messageBoxPanelPrefab);
 
                 if (messageBoxPanelObj != null)
                 {

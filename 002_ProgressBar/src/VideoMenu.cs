@@ -160,8 +160,7 @@ public class VideoMenu : MonoBehaviour {
             m_VideoList.AddRange(wrap.data);
         }
 
-        int maxItem = m_MaxItemNum;
-        for (int i = 0; i < maxItem; i++)
+        for (int i = 0; i < m_MaxItemNum; i++)
         {
             int infoIndex = startIndex + i;
             // Tiles past the end of the loaded list stay hidden.
