@@ -148,7 +148,7 @@ public class Hotfix : MonoBehaviour
             //解决自动版本更新问题，按时间判定
             if (localConfig != null)
             {
-                DateTime packageTime = GetPackageUpdateConfigTime(); ;
+                DateTime packageTime = GetPackageUpdateConfigTime();
                 if (packageTime < lConfigFile.LastWriteTime)
                 {
                     mState = StateDef.DownloadManifest;
@@ -348,7 +348,7 @@ public class Hotfix : MonoBehaviour
                 mState = StateDef.LoadStatupScene;
                 yield break;
             }
-            UpdateConfig config = nJsonReq.Result; ;
+            UpdateConfig config = nJsonReq.Result;
             callback(config);
 
             //解析上一次的更新配置
@@ -398,10 +398,10 @@ public class Hotfix : MonoBehaviour
                 continue;
             }
 
-            string remoteHash = string.Empty;
-            if (lFileHash.TryGetValue(kPair.Key, out remoteHash))
+            string localHash = string.Empty;
+            if (lFileHash.TryGetValue(kPair.Key, out localHash))
             {
-                if (!kPair.Value.Equals(remoteHash))
+                if (!kPair.Value.Equals(localHash))
                 {
                     updateList.Add(kPair.Key, kPair.Value);
                 }

@@ -48,15 +48,15 @@ public class HttpCamera : MonoBehaviour
     {
         // Categories are fetched once; while the cache is not empty, later calls return at once.
         if ( sVideoCategory.Length != 0 ) yield break;
-        WWW GCCcomment = new WWW( IntentAddress.Address + CategoryPath );
-        yield return GCCcomment;
+        WWW request = new WWW( IntentAddress.Address + CategoryPath );
+        yield return request;
         try
         {
-            Debug.Log( " Category str =" + GCCcomment.text );
+            Debug.Log( " Category str =" + request.text );
             // A failed request or bad JSON is logged and the cache stays empty, so the next call
             // tries again.
-            VedioCategoryWrap GCCcommentJson = JsonMapper.ToObject<VedioCategoryWrap>( GCCcomment.text );
-            sVideoCategory = GCCcommentJson.result;
+            VedioCategoryWrap categoryWrap = JsonMapper.ToObject<VedioCategoryWrap>( request.text );
+            sVideoCategory = categoryWrap.result;
             yield break;
         }
         catch ( Exception err )
@@ -66,7 +66,7 @@ public class HttpCamera : MonoBehaviour
         }
         finally
         {
-            GCCcomment.Dispose( );
+            request.Dispose( );
         }
 
 
@@ -84,8 +84,7 @@ public class HttpCamera : MonoBehaviour
         string error = null;
         try
         {
-            T result = JsonMapper.ToObject<T>(request.text);
-            value = result;
+            value = JsonMapper.ToObject<T>(request.text);
             
         }
         catch (Exception ex)
@@ -103,12 +102,12 @@ public class HttpCamera : MonoBehaviour
     {
         string path = IntentAddress.Address + "/API/V1/Category/ProgramList?categoryCode=" + code + "&pageStart=" + pagestart + "&pageSize=" + pagesize;
         Debug.Log( path );
-        WWW GCCcomment = new WWW( path );
-        yield return GCCcomment;
+        WWW request = new WWW( path );
+        yield return request;
         try
         {
-            Debug.Log( "GetProgram str =" + GCCcomment.text );
-            VideoProgramWrap jo = JsonMapper.ToObject<VideoProgramWrap>( GCCcomment.text );
+            Debug.Log( "GetProgram str =" + request.text );
+            VideoProgramWrap jo = JsonMapper.ToObject<VideoProgramWrap>( request.text );
             // The category code must parse as an int; otherwise this throws and nothing is stored.
             int codeindex = int.Parse( code );
             List<ProgramInfo> list;
@@ -131,7 +130,7 @@ public class HttpCamera : MonoBehaviour
         }
         finally
         {
-            GCCcomment.Dispose( );
+            request.Dispose( );
         }
 
 
@@ -143,12 +142,12 @@ public class HttpCamera : MonoBehaviour
     {
         string path = IntentAddress.Address + "/API/V1/Category/PlayInfo?programId=" + programid;
         Debug.Log( path );
-        WWW GCCcomment = new WWW( path );
-        yield return GCCcomment;
+        WWW request = new WWW( path );
+        yield return request;
         try
         {
-            Debug.Log( "GetPlayURL" + GCCcomment.text );
-            VooleInfoWrap jo = JsonMapper.ToObject<VooleInfoWrap>( GCCcomment.text );
+            Debug.Log( "GetPlayURL" + request.text );
+            VooleInfoWrap jo = JsonMapper.ToObject<VooleInfoWrap>( request.text );
             mVooleInfo = jo.result;
             yield break;
         }
@@ -159,7 +158,7 @@ public class HttpCamera : MonoBehaviour
         }
         finally
         {
-            GCCcomment.Dispose( );
+            request.Dispose( );
         }
 
 

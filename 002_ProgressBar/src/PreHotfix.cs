@@ -110,12 +110,12 @@ public class PreHotfix : MonoBehaviour
             }
             // The "Android" entry is the manifest bundle whose dependency list decides what gets
             // loaded.
-            byte[] mBuff = GetData(input, "Android");
+            byte[] manifestBuff = GetData(input, "Android");
             // AssetBundle calls must run on Unity's main thread. Wait blocks this worker until the
             // list is filled, so the return below sees it.
             Task.RunInMainThread(() =>
             {
-                AssetBundle bundle = AssetBundle.LoadFromMemory(mBuff);
+                AssetBundle bundle = AssetBundle.LoadFromMemory(manifestBuff);
                 AssetBundleManifest manifest = bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
                 // Dependencies come first and the target bundle last, e.g. [shared, ui,
                 // hotfixpfmgr-pf].
@@ -155,14 +155,13 @@ public class PreHotfix : MonoBehaviour
                     byte[] buff = GetData(input, abName);
                     // The worker waits for the bundle to be registered, so its task in the list ends
                     // only then.
-                    Task task1 = Task.RunInMainThread(() =>
+                    Task.RunInMainThread(() =>
                     {
                         AssetBundle ab = AssetBundle.LoadFromMemory(buff);
                         // Add throws on a duplicate name, so each bundle name must appear once in
                         // bundleNames.
                         mBundleManager.Add(abName, ab);
-                    });
-                    task1.Wait();
+                    }).Wait();
                 }                
             });
             tasks.Add(task);
