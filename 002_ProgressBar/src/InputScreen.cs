@@ -113,7 +113,7 @@ public class InputScreen : MonoBehaviour
             // "AppScreen3" finds "IMEInput3".
             int num = Helper.SubEndNum(appPCGo.name, 1);
             Transform EditText = appPCGo.Find("IMEInput" + num );
-            base.transform.SetParent(EditText,false);
+            transform.SetParent(EditText,false);
 
             CanvasGroup cGroup = m_PadRoot.GetComponent<CanvasGroup>();
             // A fade-out still running would hide the pad when it completes.

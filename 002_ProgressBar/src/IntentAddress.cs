@@ -9,9 +9,9 @@ public class IntentAddress
         get
         {
             // Set to true to use the production address; false sends requests to the test server.
-            bool temp = true;
+            bool isProduction = true;
             //切换环境
-            if (temp)
+            if (isProduction)
             {
 				return "http://future.videoservice.example/api";//正式环境
             }

@@ -257,19 +257,19 @@ public class UIPlayRecommend : MonoBehaviour,DorterenGetInfoRecommendListListene
     }
 
     /**根据推荐项目 点击标签号去获取收藏信息*/
-    private void CollectRecommendItem(int id)
+    private void CollectRecommendItem(int itemIndex)
     {
         if (_currentRecommendItemInfo != null && _currentRecommendItemInfo.Count>0)
         {
-            if (_currentRecommendItemInfo[id] != null)
+            if (_currentRecommendItemInfo[itemIndex] != null)
             {
                 VideoInfo info = new VideoInfo();
-                info.id = _currentRecommendItemInfo[id].ref_id;
-                info.title = _currentRecommendItemInfo[id].title;
+                info.id = _currentRecommendItemInfo[itemIndex].ref_id;
+                info.title = _currentRecommendItemInfo[itemIndex].title;
 
 
-                bool itemContent = FavoriteRmsManager.Instance.CheckItemIsCollect(info);
-                if (itemContent)
+                bool isCollected = FavoriteRmsManager.Instance.CheckItemIsCollect(info);
+                if (isCollected)
                 {
                     return;
                 }
@@ -280,7 +280,7 @@ public class UIPlayRecommend : MonoBehaviour,DorterenGetInfoRecommendListListene
                 // Invoke finds the method by its name string, so renaming
                 // RecommendItemUpdateCollectState silently stops this delayed refresh. The refresh
                 // runs 0.4 s after the favourite is added.
-                base.Invoke("RecommendItemUpdateCollectState", 0.4f);
+                Invoke("RecommendItemUpdateCollectState", 0.4f);
             }
         }
     }
@@ -405,12 +405,12 @@ public class UIPlayRecommend : MonoBehaviour,DorterenGetInfoRecommendListListene
         Debug.Log("current_page_num:" + current_page_num + "  page_max:" + page_max + "  ou_page_tip:" + ou_page_tip);
         
         //仍在 下载 则关闭 下载列表
-        base.StopAllCoroutines();
+        StopAllCoroutines();
 
         //检测数据量是否少于最大显示量 例如 只有4个 收到数据 则显示4个 最多8个
         RecommendCheckDisplayItemNum();
                 
-        base.StartCoroutine(LoadRecommendItemImage());
+        StartCoroutine(LoadRecommendItemImage());
 
         //新加载 收藏标记
         RecommendItemUpdateCollectState();
@@ -505,8 +505,8 @@ public class UIPlayRecommend : MonoBehaviour,DorterenGetInfoRecommendListListene
             info.id = _currentRecommendItemInfo[i].ref_id;
             info.title = _currentRecommendItemInfo[i].title;
 
-            bool itemContent = FavoriteRmsManager.Instance.CheckItemIsCollect(info);
-            if (itemContent)    // 已经收藏
+            bool isCollected = FavoriteRmsManager.Instance.CheckItemIsCollect(info);
+            if (isCollected)    // 已经收藏
             {
                 // A video that is already a favourite shows the "yes" sprite and does not take
                 // clicks. This stops it from being collected twice.

@@ -99,7 +99,7 @@ public class videolist : MonoBehaviour {
                 // Page 3 covers files 16 up to 24; pasteTexture stops early when fewer files
                 // remain.
                 endNum = currentPage * pageCount;
-                startNum = startNum + 8;
+                startNum = startNum + pageCount;
                 print("Debug Log PageAddClick if(IsPaging) startNum=" + startNum + "endNum=" + endNum);
                 pasteTexture(startNum, endNum);
             }
@@ -124,7 +124,7 @@ public class videolist : MonoBehaviour {
                 currentPage--;
                 print("currentPage=" + currentPage);
                 endNum = currentPage * pageCount;
-                startNum = startNum - 8;
+                startNum = startNum - pageCount;
                 print("Debug Log PageAddClick if(IsPaging) startNum=" + startNum + "endNum=" + endNum);
                 pasteTexture(startNum, endNum);
             }
@@ -178,12 +178,12 @@ public class videolist : MonoBehaviour {
             file = Localfiles[i];
             // Cuts the path after its last separator, leaving the file name.
             lastFilenameIndex = file.LastIndexOf('/') + 1;
-            string Allfiles = file.Substring(lastFilenameIndex);
-            print("Debug Log  PlayLocalVideo filename=" + Allfiles);
+            string filename = file.Substring(lastFilenameIndex);
+            print("Debug Log  PlayLocalVideo filename=" + filename);
             print("Debug Log localFilename=" + localFilename);
             // The name must match exactly what pasteTexture put on the slot, because both cut the
             // path the same way.
-            if (localFilename == Allfiles)
+            if (localFilename == filename)
             {
                 playVideoPath = Localfiles[i];
                 playVideoType = CheckLocalMovieType(localFilename);
