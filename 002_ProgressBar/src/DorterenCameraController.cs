@@ -34,11 +34,11 @@ public class DorterenCameraController : MonoBehaviour
     void Start()
     {
 		//Get the left and right camera script
-        DorterenCamera[] goTmpLingJingTou = this.gameObject.GetComponentsInChildren<DorterenCamera>();
+        DorterenCamera[] lingCameras = this.gameObject.GetComponentsInChildren<DorterenCamera>();
 		// Only the first two cameras found get an offset; each one's side comes from its own name.
-		for (int ii=0; ii<goTmpLingJingTou.Length && ii<2; ii++) {
-			goTmpLingJingTou[ii].SetIPD(IPD);
-			lingCamera[ii] = goTmpLingJingTou[ii];
+		for (int ii=0; ii<lingCameras.Length && ii<2; ii++) {
+			lingCameras[ii].SetIPD(IPD);
+			lingCamera[ii] = lingCameras[ii];
 		} 
     }
 }

@@ -39,10 +39,10 @@ public class RecentList <T>
     {
         Predicate<T> pre = mFindFuncGen(data);
 
-        int post = mRecord.FindIndex(pre);
-        if (post != -1)
+        int index = mRecord.FindIndex(pre);
+        if (index != -1)
         {
-            mRecord.RemoveAt(post);
+            mRecord.RemoveAt(index);
         }
         // Moves a repeated item to the front instead of adding a duplicate.
         mRecord.Insert(0, data);

@@ -160,15 +160,15 @@ public class UIFavoriteList : MonoBehaviour {
 				PAGE_NUM_MAX = 1;
 				
 				//记录页码
-				int itemNumMax;
+				int pageMax;
 				// Entries on the current page come from the total count and the page size of 6.
 				// CheckCurrentPage then returns the page, the page count and the tip text, and the page
 				// arrows are shown only when there is more than one page.
 				int itemNum = MyMonoTools.GetCurrentPageItemNum (_currentPageNum, PRE_PAGE_NUM_MAX, Rmscount);
 				string tipStr;			
 				MyMonoTools.CheckCurrentPage (PRE_PAGE_NUM_MAX, _currentPageNum, Rmscount, itemNum
-				, out _currentPageNum, out itemNumMax, out tipStr);
-				PAGE_NUM_MAX = itemNumMax;
+				, out _currentPageNum, out pageMax, out tipStr);
+				PAGE_NUM_MAX = pageMax;
 				if (PAGE_NUM_MAX > 1) {
 						pageParent.SetActive (true);
 				} else {
@@ -364,9 +364,9 @@ public class UIFavoriteList : MonoBehaviour {
 				obj.transform.DOLocalMoveZ (zPos, time, false);
 		}
 
-		void MoveXAction (GameObject obj, float zPos, float time = 0.2f)
+		void MoveXAction (GameObject obj, float xOffset, float time = 0.2f)
 		{
-				obj.transform.DOLocalMoveX (obj.transform.localPosition.x + zPos, time, false);
+				obj.transform.DOLocalMoveX (obj.transform.localPosition.x + xOffset, time, false);
 		}
 
 

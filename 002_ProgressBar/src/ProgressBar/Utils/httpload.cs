@@ -27,13 +27,13 @@ public class httpload : MonoBehaviour
     public GameObject[] iconlist;
     private List<Texture2D> textureList = new List<Texture2D>();
     private WWW getData;
-    private int id;
+    private int errno;
     private string downurl;
     private string pictureinfo;
     private string movetitle, moveid, movetext, doublescreen;
     public Text infolabe;
     string url = "http://api.movies.example/api/gameapi/movieonline";
-    string url1 = "http://api.movies.example/api/gameapi/movieonlinecontent";
+    string contentUrl = "http://api.movies.example/api/gameapi/movieonlinecontent";
     private List<Sprite> spriteList = new List<Sprite>();
     public int startNum;
     public int voideoType;
@@ -131,8 +131,8 @@ public class httpload : MonoBehaviour
             // errno 20001 means the requested page holds no films, so the page offset that Addpage
             // advanced is wound back here to keep startNum on the last real page, which is fetched
             // again because Addpage cleared its lists.
-            id = (int)jd["errno"];
-            if (id == 20001)
+            errno = (int)jd["errno"];
+            if (errno == 20001)
             {
                 infolabe.text = "已经是最后一页了";
                 Invoke("Clearlable", 2.0f);
@@ -178,7 +178,7 @@ public class httpload : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("id", moveID);
-        WWW getData = new WWW(url1, form);
+        WWW getData = new WWW(contentUrl, form);
         yield return getData;
         if (getData.error != null)
         {
@@ -190,11 +190,11 @@ public class httpload : MonoBehaviour
             string str = getData.text;
             JsonData jd = JsonMapper.ToObject(str);
             print(str);
-            JsonData jsonutem = jd["data"]["cont"]["text"];
+            JsonData jstext = jd["data"]["cont"]["text"];
             JsonData jsonid = jd["data"]["id"];
             JsonData jsurl = jd["data"]["cont"]["downurl"];
             JsonData jsdoublescreen = jd["data"]["doublescreen"];
-            movejianjie = jsonutem.ToString();
+            movejianjie = jstext.ToString();
             secondId = jsonid.ToString();
             seconddownurl = jsurl.ToString();  //  go to this Url
             // int.Parse throws if doublescreen is not a whole number, and the coroutine stops
